@@ -1,0 +1,58 @@
+using CoreUiBlazor.Shared;
+
+namespace CoreUiBlazor.Pages.Administration.Modeles;
+
+/// <summary>
+/// Row of the connections grid, filled from the server JSON; Type holds the stored code while the
+/// grid shows the label derived from it.
+/// </summary>
+public class Connexion
+{
+    public string Code { get; set; } = string.Empty;
+    public string Libelle { get; set; } = string.Empty;
+    public string Type { get; set; } = string.Empty;
+    public string Detail { get; set; } = string.Empty;
+    public int Identifiant { get; set; }
+
+    /// <summary>
+    /// Maps a label chosen in the grid to the stored code; an unrecognised label leaves Type
+    /// unchanged.
+    /// </summary>
+    public void DefinirType(string valeur)
+    {
+        if (valeur == Resources.GestionConnexionsVersionDefaut)
+        {
+            this.Type = Resources.GestionConnexionsVersionDefaut;
+        }
+        else if (valeur == Resources.GestionConnexionsNouvelleVersion)
+        {
+            this.Type = Resources.GestionConnexionsV5;
+        }
+        else if (valeur == Resources.GestionConnexionsAncienneVersion)
+        {
+            this.Type = Resources.GestionConnexionsV4;
+        }
+    }
+
+    /// <summary>
+    /// Reverse of DefinirType; any Type not recognised, including an empty one, shows as the
+    /// default label.
+    /// </summary>
+    public string ObtenirLibelleType()
+    {
+        if (this.Type == Resources.GestionConnexionsVersionDefaut)
+        {
+            return Resources.GestionConnexionsVersionDefaut;
+        }
+        if (this.Type == Resources.GestionConnexionsV5)
+        {
+            return Resources.GestionConnexionsNouvelleVersion;
+        }
+        if (this.Type == Resources.GestionConnexionsV4)
+        {
+            return Resources.GestionConnexionsAncienneVersion;
+        }
+
+        return Resources.GestionConnexionsVersionDefaut;
+    }
+}
