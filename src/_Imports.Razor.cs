@@ -10,7 +10,7 @@ namespace CoreUiBlazor
 	/// <br>uniquement accessible pour les utilisateurs authentifiés</br>
 	/// </summary>
 	[Authorize]
-	public class _Imports : ComponentBase
+	public partial class _Imports
 	{
 		/// <summary>
 		/// Helper des ressources.

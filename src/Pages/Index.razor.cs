@@ -1,6 +1,7 @@
 using Authentification.Service;
 using Authentification.Store;
 using Blazored.LocalStorage;
+using beltaRia.Inter.Authentification;
 using CoreUiBlazor.Composants.Dialog;
 using CoreUiBlazor.Modeles;
 using CoreUiBlazor.Services;
@@ -113,7 +114,7 @@ namespace CoreUiBlazor.Pages
             // Instanciation du composant de style
             var nomTheme = Configuration.ObtenirTheme();
             theme = Factory.CreerInstance(nomTheme);
-            theme.Palette.Primary = new MudColor(Configuration["Parametres:Couleur"]);
+            theme.PaletteLight.Primary = new MudColor(Configuration["Parametres:Couleur"]);
 
             try
             {
@@ -248,7 +249,7 @@ namespace CoreUiBlazor.Pages
             var options = new DialogOptions()
             {
                 MaxWidth = MaxWidth.ExtraLarge,
-                DisableBackdropClick = true
+                BackdropClick = false
             };
 
             var dialog = await DialogService.ShowAsync<AvertissementAccueilDialog>("Informations", parameteres, options);
@@ -413,7 +414,7 @@ namespace CoreUiBlazor.Pages
         {
             var options = new DialogOptions()
             {
-                DisableBackdropClick = true
+                BackdropClick = false
             };
 
             var dialog = await DialogService.ShowAsync<RecuperationMotDePasse>(Resources.MotDePasseOublie, options);

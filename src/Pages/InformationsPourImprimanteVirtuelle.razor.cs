@@ -11,13 +11,10 @@ using MudBlazor;
 using MudBlazor.Services;
 using Partage.Composants;
 using Partage.Composants.Helpers;
-using Partage.Constantes;
 using Partage.Helpers;
 using Partage.Helpers.Services;
-using Partage.Modeles;
 using System;
 using System.Threading.Tasks;
-using static MudBlazor.CategoryTypes;
 
 namespace CoreUiBlazor.Pages
 {

@@ -12,14 +12,12 @@ using MudBlazor.Services;
 using Newtonsoft.Json;
 using Partage.Composants;
 using Partage.Composants.Helpers;
-using Partage.Constantes;
 using Partage.Helpers;
 using Partage.Helpers.Services;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using static MudBlazor.CategoryTypes;
 
 namespace CoreUiBlazor.Pages
 {

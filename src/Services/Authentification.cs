@@ -2,7 +2,7 @@ using System.Net.Http.Json;
 using System.Text.Json;
 using System.Web;
 using CoreUiBlazor.Shared;
-using Module.Core.Connexions;
+using beltaRia.Inter.Authentification;
 using Module.Core.Modeles;
 using Module.Core.Services;
 using Partage.Helpers;

@@ -3,7 +3,6 @@ using Blazor.Extensions.Logging;
 using CoreUiBlazor.Composants.Dialog;
 using CoreUiBlazor.Modeles;
 using CoreUiBlazor.Services;
-using CoreUiBlazor.Store.NotificationUseCase;
 using CoreUiBlazor.Themes;
 using Fluxor;
 using Microsoft.AspNetCore.Authorization;
@@ -28,7 +27,6 @@ using Authentification.Modeles;
 using Authentification.Store;
 using Blazored.SessionStorage;
 using CoreUiBlazor.Shared;
-using Helios.Modeles.Diffusion;
 using PSC.Blazor.Components.BrowserDetect;
 using IAnimation = BlazorAnimate.IAnimation;
 
@@ -43,7 +41,7 @@ public partial class MainLayout : LayoutComponentBase, IBrowserViewportObserver
     private DrawerVariant drawerVariant;
     private string prefersColorScheme = null!;
     private string heightMainContent;
-    private bool chargement;
+    private bool chargement = true;
     private bool isDetect;
     public  BrowserInfo Info { get; set; }
 
@@ -107,7 +105,7 @@ public partial class MainLayout : LayoutComponentBase, IBrowserViewportObserver
 
     public bool DrawerOpen { get; set; }
 
-    public Themes.ThemeBase Theme { get; set; }
+    public Themes.ThemeBase Theme { get; set; } = Factory.CreerInstance(null);
 
     private DrawerVariant DrawerVariant
     {
@@ -304,7 +302,7 @@ public partial class MainLayout : LayoutComponentBase, IBrowserViewportObserver
         {
             MaxWidth = MaxWidth.Large,
             FullWidth = true,
-            DisableBackdropClick = true,
+            BackdropClick = false,
         };
 
         DialogService.Show<AvertissementAccueilDialog>("Informations", parameters, options);

@@ -1,4 +1,3 @@
-using Authentification.Helpers;
 using Authentification.Store;
 using CoreUiBlazor.Composants.Dialog;
 using CoreUiBlazor.Shared;
@@ -115,7 +114,7 @@ public class Organisation : FluxorComponent
     {
         var options = new DialogOptions
         {
-            DisableBackdropClick = false,
+            BackdropClick = true,
             CloseOnEscapeKey = true
         };
         // Escape and a backdrop click both close the dialog. The returned task completes when the

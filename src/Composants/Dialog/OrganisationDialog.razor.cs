@@ -1,7 +1,6 @@
 using Authentification.Modeles;
 using Authentification.Service;
 using Authentification.Store;
-using CoreUiBlazor.Helpers;
 using CoreUiBlazor.Shared;
 using Syncfusion.Blazor.Grids;
 using Compatibilite;
@@ -11,7 +10,6 @@ using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Module.Core;
 using MudBlazor;
-using Partage.Composants.Helpers.Parametres;
 using SpanJson;
 using System.Net.Http.Json;
 using Microsoft.Extensions.Configuration;

@@ -45,7 +45,7 @@ namespace CoreUiBlazor.Composants.Profil
             var dialog = await DialogService.Show<Partage.Composants.ConfirmationDialog>
                 (Shared.Resources.Confirmation,
                 parametres,
-                new DialogOptions { DisableBackdropClick = true }).Result;
+                new DialogOptions { BackdropClick = false }).Result;
 
             if (dialog.Canceled)
             {

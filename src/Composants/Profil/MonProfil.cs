@@ -91,7 +91,7 @@ public class MonProfil : FluxorComponent
                 // A click on the backdrop cannot close the crop dialog, so the crop is left only
                 // through the dialog's own actions.
                 var options = new DialogOptions
-                    { MaxWidth = MaxWidth.Large, FullWidth = true, DisableBackdropClick = true };
+                    { MaxWidth = MaxWidth.Large, FullWidth = true, BackdropClick = false };
                 var result = await DialogService.Show<CropImageProfil>(Resources.TitreAvatar, parameters, options)
                     .Result;
 
@@ -228,7 +228,7 @@ public class MonProfil : FluxorComponent
     /// </summary>
     private void ModifierMotdePasse(bool modificationObligatoire = false)
     {
-        DialogOptions options = new DialogOptions() { DisableBackdropClick = true, CloseOnEscapeKey = false };
+        DialogOptions options = new DialogOptions() { BackdropClick = false, CloseOnEscapeKey = false };
 
         var parameters = new DialogParameters();
         parameters.Add("ModificationObligatoire", modificationObligatoire);

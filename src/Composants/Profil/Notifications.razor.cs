@@ -63,8 +63,8 @@ public class Notifications : ComponentBase
                     // The switch sends its click to Enregistrer, while CheckedChanged below
                     // updates the bound flag.
                     item.AddAttribute(16, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, Enregistrer));
-                    item.AddAttribute(17, "Checked", RecevoirNotifications);
-                    item.AddAttribute(18, "CheckedChanged", EventCallback.Factory.Create<bool>(this, valeur => RecevoirNotifications = valeur));
+                    item.AddAttribute(17, "Value", RecevoirNotifications);
+                    item.AddAttribute(18, "ValueChanged", EventCallback.Factory.Create<bool>(this, valeur => RecevoirNotifications = valeur));
                     item.CloseComponent();
                 }));
                 grille.CloseComponent();

@@ -78,7 +78,7 @@ public class Themes : ComponentBase
                     grille.OpenElement(13, "div");
                     grille.OpenElement(14, "div");
                     grille.AddAttribute(15, "class", "flex-container");
-                    grille.AddAttribute(16, "style", "background-color:" + item.Palette.Background);
+                    grille.AddAttribute(16, "style", "background-color:" + item.PaletteLight.Background);
                     // item is the loop variable, so each swatch's click applies its own theme.
                     grille.AddAttribute(17, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => ChangerTheme(item)));
                     grille.CloseElement();
@@ -102,7 +102,7 @@ public class Themes : ComponentBase
     /// </summary>
     protected override async Task OnInitializedAsync()
     {
-        couleurPrincipale = MainLayout.Theme.Palette.Primary.Value;
+        couleurPrincipale = MainLayout.Theme.PaletteLight.Primary.Value;
         changerOptions = new ChangerOptions(MainLayout.OptionTheme);
         Liste = Factory.CreerInstances();
 

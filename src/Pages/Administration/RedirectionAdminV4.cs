@@ -6,7 +6,6 @@ using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.AspNetCore.Components.Rendering;
 using Partage.Composants.Helpers;
 using Partage.Helpers;
-using Partage.Helpers.Alertes;
 using static Partage.Composants.Messages.Messages;
 
 namespace CoreUiBlazor.Pages.Administration;

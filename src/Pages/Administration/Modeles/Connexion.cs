@@ -6,12 +6,11 @@ namespace CoreUiBlazor.Pages.Administration.Modeles;
 /// Row of the connections grid, filled from the server JSON; Type holds the stored code while the
 /// grid shows the label derived from it.
 /// </summary>
-public class Connexion
+public partial class Connexion
 {
     public string Code { get; set; } = string.Empty;
     public string Libelle { get; set; } = string.Empty;
     public string Type { get; set; } = string.Empty;
-    public string Detail { get; set; } = string.Empty;
     public int Identifiant { get; set; }
 
     /// <summary>
@@ -32,27 +31,5 @@ public class Connexion
         {
             this.Type = Resources.GestionConnexionsV4;
         }
-    }
-
-    /// <summary>
-    /// Reverse of DefinirType; any Type not recognised, including an empty one, shows as the
-    /// default label.
-    /// </summary>
-    public string ObtenirLibelleType()
-    {
-        if (this.Type == Resources.GestionConnexionsVersionDefaut)
-        {
-            return Resources.GestionConnexionsVersionDefaut;
-        }
-        if (this.Type == Resources.GestionConnexionsV5)
-        {
-            return Resources.GestionConnexionsNouvelleVersion;
-        }
-        if (this.Type == Resources.GestionConnexionsV4)
-        {
-            return Resources.GestionConnexionsAncienneVersion;
-        }
-
-        return Resources.GestionConnexionsVersionDefaut;
     }
 }

@@ -15,9 +15,9 @@ namespace CoreUiBlazor.Pages.Administration.Options;
 [Authorize]
 public class OptionsInformations : ComponentBase
 {
-	[Parameter] public Modeles.Hote Hote { get; set; }
+	[Parameter] public CoreUiBlazor.Modeles.Hote Hote { get; set; }
 
-	[Parameter] public Modeles.Information Information { get; set; }
+	[Parameter] public CoreUiBlazor.Modeles.Information Information { get; set; }
 
 	[Inject] private BrowserService BrowserService { get; init; }
 

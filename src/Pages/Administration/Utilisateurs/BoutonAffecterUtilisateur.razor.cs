@@ -1,4 +1,3 @@
-using CoreUiBlazor.Models;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
@@ -12,7 +11,6 @@ using System.ComponentModel.DataAnnotations;
 using System.Timers;
 using Module.Core.Modeles;
 using Partage.Helpers;
-using static CoreUiBlazor.Layout.MainLayout;
 
 namespace CoreUiBlazor.Pages.Administration.Utilisateurs;
 

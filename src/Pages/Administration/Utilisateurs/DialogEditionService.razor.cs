@@ -12,6 +12,7 @@ using Microsoft.AspNetCore.Authorization;
 using Partage.Composants.Dialog;
 using CoreUiBlazor.Pages.Administration.ClientApi;
 using CoreUiBlazor.Pages.Administration.Modeles;
+using Utilisateur = Partage.Helpers.Modeles.Utilisateur;
 
 namespace CoreUiBlazor.Pages.Administration.Utilisateurs
 {
@@ -23,7 +24,7 @@ namespace CoreUiBlazor.Pages.Administration.Utilisateurs
         private bool chargement;
         private int activePanelIndex;
         private ClientApi.Utilisateurs clientUtilisateurs;
-        private Services clientServices;
+        private ClientApi.Services clientServices;
         private Droits clientDroits;
 
         #region [ Parameters ]
@@ -54,7 +55,7 @@ namespace CoreUiBlazor.Pages.Administration.Utilisateurs
 
         protected override async Task OnInitializedAsync()
         {
-            MudDialog.Title = IdService > 0 ? "Édition service : " + LibelleService : "Création d'un nouveau service";
+            MudDialog.SetTitle(IdService > 0 ? "Édition service : " + LibelleService : "Création d'un nouveau service");
 
             clientUtilisateurs = new ClientApi.Utilisateurs(HttpClient);
             clientDroits = new Droits(HttpClient, CacheSession);
@@ -85,7 +86,7 @@ namespace CoreUiBlazor.Pages.Administration.Utilisateurs
             // rights. The two branches never both run in one call.
             if (activePanelIndex == 0)
             {
-                var clientServices = new Services(HttpClient);
+                var clientServices = new ClientApi.Services(HttpClient);
 
                 // Identifier -1 marks a creation for CreerService; an existing IdService is sent
                 // as is so the same call also renames. Success is judged afterwards by
@@ -160,7 +161,7 @@ namespace CoreUiBlazor.Pages.Administration.Utilisateurs
             {
                 MaxWidth = MaxWidth.Medium,
                 FullWidth = true,
-                DisableBackdropClick = true
+                BackdropClick = false
             };
 
             var parameters = new DialogParameters<DialogEditionService>

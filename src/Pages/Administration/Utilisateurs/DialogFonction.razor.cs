@@ -14,6 +14,7 @@ using System.Collections.Generic;
 using System.Net.Http;
 using Partage.Composants.Helpers;
 using Partage.Composants;
+using Utilisateur = Partage.Helpers.Modeles.Utilisateur;
 
 namespace CoreUiBlazor.Pages.Administration.Utilisateurs
 {
@@ -53,7 +54,7 @@ namespace CoreUiBlazor.Pages.Administration.Utilisateurs
 
         protected override async Task OnInitializedAsync()
         {
-            MudDialog.Title = IdFonction > 0 ? $"Édition fonction : {LibelleFonction}" : "Création d'une nouvelle fonction";
+            MudDialog.SetTitle(IdFonction > 0 ? $"Édition fonction : {LibelleFonction}" : "Création d'une nouvelle fonction");
             clientUtilisateurs = new Administration.ClientApi.Utilisateurs(HttpClient);
 
             if (IdFonction > 0)
@@ -135,7 +136,7 @@ namespace CoreUiBlazor.Pages.Administration.Utilisateurs
             {
                 MaxWidth = MaxWidth.Medium,
                 FullWidth = true,
-                DisableBackdropClick = true
+                BackdropClick = false
             };
 
             DialogParameters<DialogFonction> parameters = new()

@@ -94,7 +94,7 @@ namespace CoreUiBlazor.Pages.Administration.Utilisateurs
 
             var maximizeOptions = new DialogOptions
             {
-                DisableBackdropClick = true,
+                BackdropClick = false,
                 CloseOnEscapeKey = false
             };
 
@@ -283,7 +283,7 @@ namespace CoreUiBlazor.Pages.Administration.Utilisateurs
         public static async Task<Pages.Administration.Modeles.Utilisateur?> Show(ClientApi.Utilisateurs clientUtilisateurs, IDialogService dialogService, int idOrganisation, Utilisateur? utilisateur = null)
         {
             utilisateur ??= new Utilisateur();
-            var options = new DialogOptions { MaxWidth = MaxWidth.Medium, FullWidth = true, DisableBackdropClick = true };
+            var options = new DialogOptions { MaxWidth = MaxWidth.Medium, FullWidth = true, BackdropClick = false };
 
             var parameter = new DialogParameters<DialogUtilisateur> 
             { 
@@ -338,7 +338,7 @@ namespace CoreUiBlazor.Pages.Administration.Utilisateurs
                 
                 Console.WriteLine($"TailleLibre dans l'appel : {tailleLibre}");
                 
-                var options = new DialogOptions { MaxWidth = MaxWidth.Large, FullWidth = true, DisableBackdropClick = true };
+                var options = new DialogOptions { MaxWidth = MaxWidth.Large, FullWidth = true, BackdropClick = false };
 
                 //Affichage de la boite de dialogue
                 DialogResult? dialog = await DialogService.Show<CropImageProfil>(CoreUiBlazor.Shared.Resources.TitreAvatar, parameters, options).Result;

@@ -11,7 +11,6 @@ using Partage.Composants.Helpers;
 using Partage.Composants.Tableau;
 using Partage.Helpers;
 using Partage.Helpers.Modeles;
-using Partage.Composants.Modeles;
 using System.Diagnostics;
 using Service = CoreUiBlazor.Pages.Administration.Modeles.Service;
 using Utilisateur = CoreUiBlazor.Pages.Administration.Modeles.Utilisateur;
