@@ -358,7 +358,7 @@ namespace CoreUiBlazor.Pages
 
             VerifierSecuriteUrlsRedirection();
 
-            if (!string.IsNullOrEmpty(ReturnUrl) && Origin == Resources.GestionConnexionsV5)
+            if (!string.IsNullOrEmpty(ReturnUrl) && Origin == "v5")
             {
                 return ReturnUrl;
             }

@@ -8,11 +8,15 @@ namespace Compatibilite
     /// <summary>Compatibilité avec l'application V4 servie par l'API web.</summary>
     public class V4(HttpClient httpClient, NavigationManager navigation, IConfiguration configuration)
     {
-        /// <summary>Navigation complète vers une URL absolue, ou vers le chemin relatif de la V4, avec l'utilisateur dans la requête.</summary>
+        /// <summary>Navigation complète vers une URL absolue telle quelle, ou vers le chemin relatif de la V4 avec l'utilisateur dans la requête.</summary>
         public Task Redirection(string nomUtilisateur, string cheminOuUrl)
         {
-            var url = Uri.IsWellFormedUriString(cheminOuUrl, UriKind.Absolute) ? cheminOuUrl : configuration.ObtenirUrlAbsolue("v4/" + cheminOuUrl?.TrimStart('/'));
-            if (!string.IsNullOrEmpty(nomUtilisateur)) url += (url.Contains('?') ? "&" : "?") + "utilisateur=" + Uri.EscapeDataString(nomUtilisateur);
+            var url = cheminOuUrl;
+            if (!Uri.IsWellFormedUriString(url, UriKind.Absolute))
+            {
+                url = configuration.ObtenirUrlAbsolue("v4/" + url?.TrimStart('/'));
+                if (!string.IsNullOrEmpty(nomUtilisateur)) url += (url.Contains('?') ? "&" : "?") + "utilisateur=" + Uri.EscapeDataString(nomUtilisateur);
+            }
             navigation.NavigateTo(url, forceLoad: true);
             return Task.CompletedTask;
         }
