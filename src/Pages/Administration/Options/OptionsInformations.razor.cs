@@ -40,10 +40,9 @@ public class OptionsInformations : ComponentBase
 	private SfRichTextEditor defaultApiObj;
 
 	/// <summary>
-	/// The value is truncated to midnight by the final .Date, so the added hours, minutes and
-	/// seconds have no effect: today 10/03 gives 15/03 00:00:00.
+	/// The end of the fifth day after today: today 10/03 gives 15/03 23:59:59.
 	/// </summary>
-	private DateTime dateFin = DateTime.Today.AddDays(5).AddHours(23).AddMinutes(59).AddSeconds(59).Date;
+	private DateTime dateFin = DateTime.Today.AddDays(5).AddHours(23).AddMinutes(59).AddSeconds(59);
 
 	private DateRange dateRange;
 
@@ -98,8 +97,9 @@ public class OptionsInformations : ComponentBase
 		new() { Command = TableToolbarCommand.Styles }
 	};
 
-	protected override async Task OnInitializedAsync()
+	protected override async Task OnParametersSetAsync()
 	{
+		// Recomputed on each parameter set, so a change of host shows that host's range.
 		dateRange = new DateRange(DateTime.Today, dateFin);
 
 		// A start date in year 2000 or earlier is taken to mean no range was ever saved, so the
@@ -109,7 +109,7 @@ public class OptionsInformations : ComponentBase
 			dateRange = new DateRange(Information.DateDebut, Information.DateFin);
 		}
 
-		await base.OnInitializedAsync();
+		await base.OnParametersSetAsync();
 	}
 
 	private async Task Enregistrer()

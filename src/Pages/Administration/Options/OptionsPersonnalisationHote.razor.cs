@@ -185,10 +185,12 @@ namespace CoreUiBlazor.Pages.Administration.Options
             if (await ServiceHotes.Supprimer(selectedHote.Identifiant))
             {
                 Snackbar.Add("L'hôte " + selectedHote.Nom + " a bien été supprimé", Severity.Success);
-                // After a delete the first remaining host is selected, but the tabs are not
-                // reloaded here; if the list is now empty, selectedHote becomes null.
-                hotes.Remove(selectedHote);
+                // After a delete the first remaining host is selected and the tabs are reloaded
+                // for it. The host is removed by id: after Ajouter or Modifier the list holds new
+                // instances.
+                hotes.RemoveAll(h => h.Identifiant == selectedHote.Identifiant);
                 selectedHote = hotes.FirstOrDefault();
+                await OnChange();
                 return;
             }
 

@@ -231,9 +231,10 @@ namespace CoreUiBlazor.Pages.Administration.Options
                 return;
 
             Dictionary<string, string> textes = await ServiceTextes.ObtenirTextesDefaut();
-            // The list is replaced with new objects, so any unsaved edits are discarded. Only this
-            // component's copy of the parameter is replaced; the parent keeps its own reference.
-            Textes = [.. textes.Select(t => new CleValeur(t.Key, t.Value))];
+            // The list is refilled in place with new objects, so any unsaved edits are discarded
+            // and the parent, which holds the same list, shows the defaults too.
+            Textes.Clear();
+            Textes.AddRange(textes.Select(t => new CleValeur(t.Key, t.Value)));
 
             // The defaults are saved immediately, with no further confirmation beyond the dialog
             // above.
