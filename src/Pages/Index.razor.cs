@@ -240,7 +240,7 @@ namespace CoreUiBlazor.Pages
                 }
             }
 
-            if (DateTime.Now < information.DateDebut || DateTime.Now > information.DateFin)
+            if (information.ActiverDate && (DateTime.Now < information.DateDebut || DateTime.Now > information.DateFin))
             {
                 return;
             }

@@ -198,10 +198,16 @@ public class ConnexionTests : IClassFixture<Application>
             await page.GotoAsync("?hote=secondaire");
             await Assertions.Expect(page.Locator("#login")).ToBeVisibleAsync();
             await Assertions.Expect(page.GetByRole(AriaRole.Dialog)).ToHaveCountAsync(0);
+
+            // Sans période activée, les dates enregistrées ne comptent pas.
+            await Modifier(_ => information.ActiverDate = false);
+            page = await application.NouvellePage();
+            await page.GotoAsync("?hote=secondaire");
+            await Assertions.Expect(page.GetByRole(AriaRole.Dialog).GetByText("Maintenance prévue samedi")).ToBeVisibleAsync();
         }
         finally
         {
-            await Modifier(_ => information.DateFin = fin);
+            await Modifier(_ => { information.DateFin = fin; information.ActiverDate = true; });
         }
     }
 
