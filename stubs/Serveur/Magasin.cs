@@ -24,7 +24,7 @@ public class Magasin
     public Dictionary<string, Image> Signatures { get; set; } = [];
     /// <summary>Courriels de mot de passe oublié « envoyés » (journal).</summary>
     public List<string> Courriels { get; set; } = [];
-    /// <summary>Demandes de l'imprimante virtuelle : guid → session.</summary>
+    /// <summary>Demandes de l'imprimante virtuelle : guid → session de l'utilisateur qui s'y est rattaché (null en attente).</summary>
     public Dictionary<string, Session> DemandesImprimante { get; set; } = [];
 
     [JsonIgnore] public Dictionary<string, Session> Sessions { get; } = [];

@@ -60,7 +60,7 @@ public class Notifications : ComponentBase
                     item.AddAttribute(13, "Color", Color.Primary);
                     item.AddAttribute(14, "Label", Resources.RecevoirNotificationsLabel);
                     item.AddAttribute(15, "title", Resources.RecevoirNotificationsLabel);
-                    // The switch sends its click to Enregistrer, while CheckedChanged below
+                    // The switch sends its click to Enregistrer, while ValueChanged below
                     // updates the bound flag.
                     item.AddAttribute(16, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, Enregistrer));
                     item.AddAttribute(17, "Value", RecevoirNotifications);

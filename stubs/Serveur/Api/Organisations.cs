@@ -50,7 +50,9 @@ public static class Organisations
         connecte.MapGet("api/notificationsHistorique/{idOrganisation:int}/utilisateur/{idUtilisateur:int}", (int idOrganisation, int idUtilisateur, Magasin m) =>
         {
             var services = m.TrouverUtilisateur(idUtilisateur)?.Dans(idOrganisation)?.Services.Select(a => a.IdentifiantService).ToList() ?? [];
-            return m.Notifications.Where(n => n.IdOrganisation == idOrganisation && (n.IdDestinataire == -1 || n.IdDestinataire == idUtilisateur)
+            // Rien pour qui a refusé les notifications (onglet Notifications du profil).
+            var accepte = m.TrouverUtilisateur(idUtilisateur)?.Notification == true;
+            return m.Notifications.Where(n => accepte && n.IdOrganisation == idOrganisation && (n.IdDestinataire == -1 || n.IdDestinataire == idUtilisateur)
                     && (n.IdService == -1 || services.Contains(n.IdService)))
                 .OrderByDescending(n => n.DateHeure).Select(n => new { Contenu = n.Libelle, n.DateHeure, n.EmetteurId });
         });
@@ -90,7 +92,7 @@ public static class Organisations
 
         connecte.MapGet("imprimante-virtuelle/set-informations-utilisateur/{guidDemande}", (string guidDemande, Session s, Magasin m) =>
         {
-            var ok = Guid.TryParse(guidDemande, out _);
+            var ok = m.DemandesImprimante.ContainsKey(guidDemande);
             if (ok) m.DemandesImprimante[guidDemande] = new Session { IdUtilisateur = s.IdUtilisateur, IdOrganisation = s.IdOrganisation, IdService = s.IdService };
             return new { Payload = (object)null, Error = !ok };
         });
