@@ -4,6 +4,7 @@ using Compatibilite;
 using Fluxor;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.AspNetCore.Components.Rendering;
 using Partage.Composants.Helpers;
 
@@ -113,6 +114,12 @@ public class Erreur404 : ComponentBase
 
     [Inject]
     private NavigationManager Navigation { get; set; }
+
+    /// <summary>
+    /// Authentification restaurée du stockage de session au chargement de la page.
+    /// </summary>
+    [CascadingParameter]
+    private Task<AuthenticationState> EtatAuthentification { get; set; }
     
     [Inject]
     private ResourcesHelper ResourcesHelper { get; set; }
@@ -169,6 +176,7 @@ public class Erreur404 : ComponentBase
         // Drops the leading slash only. "/clients/42?tab=2" becomes "clients/42?tab=2", and any
         // query string stays attached to the path passed on.
         chemin = start.Substring(1, start.Length - 1);
+        await EtatAuthentification;
         // Each link in the chain may be null, whether the state, its value, the authentication or
         // the user. Any missing level yields null, which falls into the no-user branch below.
         utilisateur = AuthentificationState?.Value?.Authentification?.Utilisateur?.NomUtilisateur;

@@ -38,7 +38,7 @@ public partial class MainLayout : LayoutComponentBase, IBrowserViewportObserver
     private NavMenu navMenu = null!;
     private ErrorBoundary errorBoundary = null!;
     private ErrorBoundary errorBoundaryDialog = null!;
-    private DrawerVariant drawerVariant;
+    private DrawerVariant drawerVariant = DrawerVariant.Mini;
     private string prefersColorScheme = null!;
     private string heightMainContent;
     private bool chargement = true;
@@ -236,6 +236,10 @@ public partial class MainLayout : LayoutComponentBase, IBrowserViewportObserver
 
         taskList.Add(taskDimensions);
         taskList.Add(taskEstTablette);
+        // La dernière notification de l'organisation s'affiche au chargement, pour un utilisateur connecté seulement (la
+        // mise en page s'affiche aussi pendant la vérification de l'authentification, même sur la page de connexion).
+        if (AuthentificationState.Value.Authentification.EstValide())
+            taskList.Add(ChargerNotification());
 
         await Task.WhenAll(taskList);
 

@@ -19,6 +19,8 @@ public sealed class Application : IAsyncLifetime
 
     public async Task InitializeAsync()
     {
+        // Le programme WebAssembly met souvent plus des 5 s par défaut à se charger.
+        Assertions.SetDefaultExpectTimeout(30000);
         Serveur = global::Serveur.Hote.Creer(["--urls", "http://127.0.0.1:0", "--environment", "Development"]);
         await Serveur.StartAsync();
         Url = Serveur.Urls.First().TrimEnd('/') + "/";

@@ -16,8 +16,6 @@ public class ConnexionTests : IClassFixture<Application>
     public ConnexionTests(Application application)
     {
         this.application = application;
-        // Le client WebAssembly se charge lentement sur une machine partagée.
-        Assertions.SetDefaultExpectTimeout(30000);
     }
 
     private Magasin Magasin => application.Serveur.Services.GetRequiredService<Magasin>();

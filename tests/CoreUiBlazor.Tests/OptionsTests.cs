@@ -8,8 +8,6 @@ namespace CoreUiBlazor.Tests;
 /// </summary>
 public class OptionsTests(Application application) : IClassFixture<Application>
 {
-    static OptionsTests() => Assertions.SetDefaultExpectTimeout(30000);
-
     /// <summary>Un PNG d'un pixel.</summary>
     private const string Png = "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8BQDwAEhQGAhKmMIQAAAABJRU5ErkJggg==";
 

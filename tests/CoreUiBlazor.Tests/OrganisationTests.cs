@@ -15,9 +15,6 @@ namespace CoreUiBlazor.Tests;
 /// </summary>
 public class OrganisationTests(Application application) : IClassFixture<Application>
 {
-    // Un rechargement complet de la page relance le programme : plus long que les 5 s par défaut.
-    static OrganisationTests() => Assertions.SetDefaultExpectTimeout(30000);
-
     private Magasin Magasin => application.Serveur.Services.GetRequiredService<Magasin>();
 
     private static ILocator Snackbar(IPage page, string texte) => page.Locator(".mud-snackbar", new() { HasTextString = texte });

@@ -17,8 +17,6 @@ namespace CoreUiBlazor.Tests;
 /// </summary>
 public class ProfilTests(Application application) : IClassFixture<Application>
 {
-    static ProfilTests() => SetDefaultExpectTimeout(30000);
-
     private Magasin Magasin => application.Serveur.Services.GetRequiredService<Magasin>();
 
     /// <summary>Modifie les données du serveur sous son verrou.</summary>

@@ -82,7 +82,7 @@ public class CreerNotification : ComponentBase
     {
         builder.OpenComponent<MudButton>(14);
         builder.AddAttribute(15, "Color", Color.Success);
-        builder.AddAttribute(16, "Icon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M9 16.17L4.83 12l-1.42 1.41L9 19 21 7l-1.41-1.41z\"/>");
+        builder.AddAttribute(16, "StartIcon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M9 16.17L4.83 12l-1.42 1.41L9 19 21 7l-1.41-1.41z\"/>");
         builder.AddAttribute(17, "Variant", Variant.Filled);
         // Nothing stops a second click while a send is in progress, so it can post the
         // notification twice.
