@@ -55,7 +55,7 @@ namespace CoreUiBlazor.Pages.Administration.Utilisateurs
 
         protected override async Task OnInitializedAsync()
         {
-            MudDialog.SetTitle(IdService > 0 ? "Édition service : " + LibelleService : "Création d'un nouveau service");
+            MudDialog.SetTitle(IdService != 0 ? "Édition service : " + LibelleService : "Création d'un nouveau service");
 
             clientUtilisateurs = new ClientApi.Utilisateurs(HttpClient);
             clientDroits = new Droits(HttpClient, CacheSession);
@@ -83,8 +83,8 @@ namespace CoreUiBlazor.Pages.Administration.Utilisateurs
         {
             // Only the active tab is saved: tab 0 (Utilisateurs, or the bare name field in
             // creation mode where no tabs exist) saves the department itself, tab 1 saves module
-            // rights. The two branches never both run in one call.
-            if (activePanelIndex == 0)
+            // rights. The two branches never both run in one call. Le service racine (-1) n'a pas de nom à enregistrer.
+            if (activePanelIndex == 0 && IdService != -1)
             {
                 var clientServices = new ClientApi.Services(HttpClient);
 
@@ -104,7 +104,7 @@ namespace CoreUiBlazor.Pages.Administration.Utilisateurs
 
                 if (service.Identifiant > 0)
                 {
-                    Snackbar.Add("Service créé avec succès", MudBlazor.Severity.Success);
+                    Snackbar.Add(IdService > 0 ? "Service modifié avec succès" : "Service créé avec succès", MudBlazor.Severity.Success);
 
                     MudDialog.Close<Service>(service);
                 }

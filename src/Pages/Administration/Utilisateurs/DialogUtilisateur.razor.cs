@@ -277,7 +277,7 @@ namespace CoreUiBlazor.Pages.Administration.Utilisateurs
         }
 
         /// <summary>
-        /// Returns null on cancel. Otherwise it returns the Utilisateur passed to MudDialog.Close.
+        /// Returns null on cancel. Otherwise it returns the Utilisateur passed to MudDialog.Close, as the page's model.
         /// When no user is given, a blank one is shown as "Nouvel utilisateur".
         /// </summary>
         public static async Task<Pages.Administration.Modeles.Utilisateur?> Show(ClientApi.Utilisateurs clientUtilisateurs, IDialogService dialogService, int idOrganisation, Utilisateur? utilisateur = null)
@@ -299,8 +299,7 @@ namespace CoreUiBlazor.Pages.Administration.Utilisateurs
             {
                 return null;
             }
-            var datas = dialog?.Data as Pages.Administration.Modeles.Utilisateur;
-            return datas ?? null;
+            return dialog?.Data is Utilisateur u ? new() { Identifiant = u.Identifiant, NomUtilisateur = u.NomUtilisateur, Nom = u.Nom, Prenom = u.Prenom, Email = u.Email, Type = u.Type, Avatar = u.Avatar } : null;
         }
 
         private string? urlAvatar;
@@ -383,8 +382,8 @@ namespace CoreUiBlazor.Pages.Administration.Utilisateurs
         private async Task OnChangeNomUtilisateur()
         {
             // Checked against details.NomUtilisateur, so the result always reflects the text as
-            // last bound.
-            nomUtilisateurExiste = await ClientUtilisateurs.NomUtilisateurExiste(details.NomUtilisateur);
+            // last bound; an existing user's name is read-only and already its own.
+            nomUtilisateurExiste = Utilisateur.Identifiant <= 0 && await ClientUtilisateurs.NomUtilisateurExiste(details.NomUtilisateur);
         }
 
         private async Task InitializeDroits()

@@ -24,7 +24,7 @@ namespace CoreUiBlazor.Pages.Administration.Utilisateurs
     public partial class Index : ComponentBase
     {
 
-        private object selectedValue = 0;
+        private int selectedValue = 0;
 
         //chargement du premier treeview
         private HashSet<ServiceFonctionTree> serviceFonctionTree = new();
@@ -181,7 +181,7 @@ namespace CoreUiBlazor.Pages.Administration.Utilisateurs
         {
             if (isBreadcrumb)
             {
-                composantList.SelectedValue = treeviewItem.Index;
+                selectedValue = treeviewItem.Index;
             }
             chargement = true;
             currentTreeviewItem = treeviewItem;
@@ -192,6 +192,7 @@ namespace CoreUiBlazor.Pages.Administration.Utilisateurs
                 // Only the "Tous les utilisateurs" node refreshes the full user list, which is
                 // copied here so that loading a narrower node never shrinks it.
                 tousLesUtilisateurs = new(utilisateursTableau);
+                ObtenirNombreUtilisateursSansService();
             }
             chargement = false;
             StateHasChanged();
@@ -474,6 +475,7 @@ namespace CoreUiBlazor.Pages.Administration.Utilisateurs
             if (dialogueRetour.Data is Fonction fonctionEditer)
             {
                 treeviewItem.Libelle = fonctionEditer.Libelle;
+                treeviewItem.Parent.Fonctions.Find(f => f.Identifiant == fonctionEditer.Identifiant).Libelle = fonctionEditer.Libelle;
                 StateHasChanged();
             }
         }
@@ -575,8 +577,8 @@ namespace CoreUiBlazor.Pages.Administration.Utilisateurs
                 return;
             }
 
-            // An edited user replaces its entry in place without rebuilding the table. Only a new
-            // user rebuilds it and updates the badge count.
+            // An edited user replaces its entry in place; a new user also joins the full list (read by
+            // the badge count and the row selection) and updates the badge count. The table is rebuilt.
             var utilisateurExistant = utilisateurs.FirstOrDefault(u => u.Identifiant == retour.Identifiant);
             if (utilisateurExistant != null)
             {
@@ -586,9 +588,10 @@ namespace CoreUiBlazor.Pages.Administration.Utilisateurs
             else
             {
                 utilisateurs.Add(retour);
-                RemplirTableau();
+                tousLesUtilisateurs.AddRange(UtilisateurHelper.ObtenirModelesPourTableau([retour]));
                 ObtenirNombreUtilisateursSansService();
             }
+            RemplirTableau();
         }
 
         private void RemplirTableau()
@@ -649,7 +652,12 @@ namespace CoreUiBlazor.Pages.Administration.Utilisateurs
         private List<Partage.Helpers.Modeles.Utilisateur>? tousLesUtilisateurs;
         private int nombreUtilisateursSansService = 0;
 
-        private MudList composantList;
+        private MudList<int> composantList;
+
+        /// <summary>
+        /// Enveloppe les éléments pour le MudTreeView.
+        /// </summary>
+        private static List<TreeItemData<ServiceFonctionTree>> Noeuds(IEnumerable<ServiceFonctionTree> elements) => elements.Select(e => new TreeItemData<ServiceFonctionTree> { Value = e }).ToList();
 
         /// <summary>
         /// Called by the table once the shared dictionary is set, so the badge is counted only
