@@ -13,8 +13,6 @@ namespace CoreUiBlazor.Tests;
 /// </summary>
 public class UtilisateursTests(Application application) : IClassFixture<Application>
 {
-    static UtilisateursTests() => SetDefaultExpectTimeout(30000);
-
     private Serveur.Magasin Magasin => application.Serveur.Services.GetRequiredService<Serveur.Magasin>();
 
     private List<Serveur.Affectation> Affectations(int idUtilisateur) => Magasin.TrouverUtilisateur(idUtilisateur).Dans(1).Services;
@@ -73,7 +71,6 @@ public class UtilisateursTests(Application application) : IClassFixture<Applicat
     public async Task UnNoeudDeplieMontreSesEnfantsEtListeSesUtilisateurs()
     {
         var page = await OuvrirPage();
-        try {
         await Deplier(Noeud(page, "Ressources humaines"));
         await Expect(Noeud(page, "Paie")).ToBeVisibleAsync();
         await Deplier(Noeud(page, "Fonctions").Nth(1));
@@ -89,14 +86,12 @@ public class UtilisateursTests(Application application) : IClassFixture<Applicat
         await Expect(fil.GetByRole(AriaRole.Button)).ToHaveCountAsync(2);
         await Expect(Noeud(page, "Ressources humaines").Locator(".mud-selected-item")).ToBeVisibleAsync();
         await Expect(Noeud(page, "Gestionnaire RH").Locator(".mud-selected-item")).ToHaveCountAsync(0);
-        } catch { await page.ScreenshotAsync(new() { Path = "/tmp/h6/echec-UnNoeudDeplieMontreSesEnfantsEtListeSesUtilisateurs.png" }); File.WriteAllText("/tmp/h6/echec-UnNoeudDeplieMontreSesEnfantsEtListeSesUtilisateurs.html", await page.ContentAsync()); throw; }
     }
 
     [Fact]
     public async Task UnServiceSAjouteSeRenommeEtSeSupprime()
     {
         var page = await OuvrirPage();
-        try {
         await Menu(page, Noeud(page, "Service racine"), "Ajouter un service");
         await Saisir(page, "Nom du service", "Culture");
         await Expect(Noeud(page, "Culture")).ToBeVisibleAsync();
@@ -124,14 +119,12 @@ public class UtilisateursTests(Application application) : IClassFixture<Applicat
         await Expect(dialogue).ToHaveCountAsync(0);
         Assert.Equal(nombre, Magasin.Services.Count);
         await Expect(page.Locator("#blazor-error-ui")).ToBeHiddenAsync();
-        } catch { await page.ScreenshotAsync(new() { Path = "/tmp/h6/echec-UnServiceSAjouteSeRenommeEtSeSupprime.png" }); File.WriteAllText("/tmp/h6/echec-UnServiceSAjouteSeRenommeEtSeSupprime.html", await page.ContentAsync()); throw; }
     }
 
     [Fact]
     public async Task UneFonctionSAjouteSeRenommeEtSeSupprime()
     {
         var page = await OuvrirPage();
-        try {
         await Deplier(Noeud(page, "Direction générale"));
         var groupe = Noeud(page, "Fonctions").Nth(1);
         await Deplier(groupe);
@@ -158,14 +151,12 @@ public class UtilisateursTests(Application application) : IClassFixture<Applicat
         await Bouton(page.Locator(".mud-dialog"), "Valider").ClickAsync();
         await Expect(Noeud(page, "Directeur adjoint")).ToHaveCountAsync(0);
         Assert.DoesNotContain(Magasin.Fonctions, f => f.Libelle == "Directeur adjoint");
-        } catch { await page.ScreenshotAsync(new() { Path = "/tmp/h6/echec-UneFonctionSAjouteSeRenommeEtSeSupprime.png" }); File.WriteAllText("/tmp/h6/echec-UneFonctionSAjouteSeRenommeEtSeSupprime.html", await page.ContentAsync()); throw; }
     }
 
     [Fact]
     public async Task UnUtilisateurSeRetireDuServiceDepuisSaBoiteDeDialogue()
     {
         var page = await OuvrirPage();
-        try {
         await Deplier(Noeud(page, "Ressources humaines"));
         await Menu(page, Noeud(page, "Paie"), "Éditer");
         var anne = page.Locator(".mud-dialog tr.e-row", new() { HasText = "anne.martin@valbourg.example" });
@@ -175,7 +166,6 @@ public class UtilisateursTests(Application application) : IClassFixture<Applicat
         await Bouton(page.Locator(".mud-dialog").Last, "Valider").ClickAsync();
         await Expect(anne).ToHaveCountAsync(0);
         Assert.DoesNotContain(Affectations(3), a => a.IdentifiantService == 3);
-        } catch { await page.ScreenshotAsync(new() { Path = "/tmp/h6/echec-UnUtilisateurSeRetireDuServiceDepuisSaBoiteDeDialogue.png" }); File.WriteAllText("/tmp/h6/echec-UnUtilisateurSeRetireDuServiceDepuisSaBoiteDeDialogue.html", await page.ContentAsync()); throw; }
     }
 
     [Fact]
