@@ -115,6 +115,46 @@ public class ConnexionTests : IClassFixture<Application>
     }
 
     [Fact]
+    public async Task SeDeconnecterDepuisLaBarreOublieLaConnexion()
+    {
+        var page = await application.NouvellePage();
+        await page.GotoAsync("");
+        await Remplir(page, "admin", "Admin@1234");
+        await page.GetByText("Conserver la session").ClickAsync();
+        await BoutonConnexion(page).ClickAsync();
+        await page.WaitForURLAsync("**/parapheur");
+        var deconnexion = page.GetByRole(AriaRole.Button, new() { Name = "Se déconnecter" });
+        var dialogue = page.Locator(".mud-dialog");
+        Task<string> Stocke(string stockage, string cle) => page.EvaluateAsync<string>($"{stockage}.getItem('{cle}')");
+
+        await deconnexion.ClickAsync();
+        await Assertions.Expect(dialogue.Locator(".mud-dialog-title")).ToHaveTextAsync("Déconnexion");
+        await Assertions.Expect(dialogue).ToContainTextAsync("Confirmez vous la déconnexion ?");
+        await dialogue.GetByRole(AriaRole.Button, new() { Name = "Annuler" }).ClickAsync();
+        await Assertions.Expect(dialogue).ToHaveCountAsync(0);
+        Assert.EndsWith("/parapheur", page.Url);
+        Assert.NotNull(await Stocke("sessionStorage", "authentification"));
+        Assert.NotNull(await Stocke("localStorage", "connexion"));
+
+        await deconnexion.ClickAsync();
+        await dialogue.GetByRole(AriaRole.Button, new() { Name = "Valider" }).ClickAsync();
+        await Assertions.Expect(page.Locator("#login")).ToBeVisibleAsync();
+        Assert.Null(await Stocke("sessionStorage", "authentification"));
+        Assert.Null(await Stocke("localStorage", "connexion"));
+        // Ni un rechargement, ni un nouvel onglet sur une page protégée ne reconnectent.
+        await page.ReloadAsync();
+        await Assertions.Expect(page.Locator("#login")).ToBeVisibleAsync();
+        var autre = await page.Context.NewPageAsync();
+        await autre.GotoAsync("profil");
+        await Assertions.Expect(autre.Locator("#login")).ToBeVisibleAsync();
+        Assert.DoesNotContain("/profil", new Uri(autre.Url).AbsolutePath);
+
+        await Remplir(page, "admin", "Admin@1234");
+        await BoutonConnexion(page).ClickAsync();
+        await page.WaitForURLAsync("**/parapheur");
+    }
+
+    [Fact]
     public async Task LaCleOuLeTicketDeLUrlConnectentSansFormulaire()
     {
         var page = await application.NouvellePage();
