@@ -140,6 +140,22 @@ public class UtilisateurCarteTests(Application application) : IClassFixture<Appl
     }
 
     [Fact]
+    public async Task UnNomDUtilisateurLaisseVideGardeLaFicheOuverte()
+    {
+        var page = await PageUtilisateurs();
+        await Bouton(page.Locator("body"), "Créer un utilisateur").ClickAsync();
+        var fiche = page.Locator(".mud-dialog");
+        await fiche.Locator("#utilisateur-input-nom-utilisateur").ClickAsync();
+        await fiche.Locator("#utilisateur-input-nom").ClickAsync();
+        await page.Keyboard.TypeAsync("Roux");
+
+        await Bouton(fiche, Resources.Sauvegarder).ClickAsync();
+        await Expect(page.GetByText("Vérifiez les champs obligatoires")).ToBeVisibleAsync();
+        await Expect(fiche).ToContainTextAsync("Nouvel utilisateur");
+        await Expect(page.GetByText("Une erreur est survenue")).ToHaveCountAsync(0);
+    }
+
+    [Fact]
     public async Task UnUtilisateurModifieSeVoitDansLeTableauEtApresRechargement()
     {
         var page = await PageUtilisateurs();

@@ -383,7 +383,7 @@ namespace CoreUiBlazor.Pages.Administration.Utilisateurs
         {
             // Checked against details.NomUtilisateur, so the result always reflects the text as
             // last bound; an existing user's name is read-only and already its own.
-            nomUtilisateurExiste = Utilisateur.Identifiant <= 0 && await ClientUtilisateurs.NomUtilisateurExiste(details.NomUtilisateur);
+            nomUtilisateurExiste = Utilisateur.Identifiant <= 0 && !string.IsNullOrEmpty(details.NomUtilisateur) && await ClientUtilisateurs.NomUtilisateurExiste(details.NomUtilisateur);
         }
 
         private async Task InitializeDroits()
