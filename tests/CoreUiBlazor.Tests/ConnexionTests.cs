@@ -39,6 +39,17 @@ public class ConnexionTests : IClassFixture<Application>
 
     private static ILocator BoutonConnexion(IPage page) => page.GetByRole(AriaRole.Button, new() { Name = "Connexion", Exact = true });
 
+    /// <summary>
+    /// Le clic de souris d'une personne sur l'élément, sans attendre qu'il soit actif : le temps d'y aller (500 ms, plus que
+    /// les 300 ms après lesquelles le formulaire réévalue ses erreurs), puis le bouton pressé 100 ms.
+    /// </summary>
+    private static async Task ClicDeSouris(IPage page, ILocator element)
+    {
+        await page.WaitForTimeoutAsync(500);
+        var boite = await element.BoundingBoxAsync();
+        await page.Mouse.ClickAsync(boite.X + boite.Width / 2, boite.Y + boite.Height / 2, new() { Delay = 100 });
+    }
+
     private static async Task Remplir(IPage page, string nom, string motDePasse)
     {
         await page.Locator("#login").FillAsync(nom);
@@ -81,13 +92,16 @@ public class ConnexionTests : IClassFixture<Application>
             Assert.InRange(nombre, 1, 10);
             var saisie = page.GetByLabel("Saisissez le nombre affiché");
 
+            // Le captcha a le focus au chargement : quitté vide, il signale sa saisie obligatoire ; le nombre saisi, le
+            // bouton est actif sous le premier clic.
+            await Assertions.Expect(saisie).ToBeFocusedAsync();
             await Remplir(page, "admin", "Admin@1234");
             await saisie.FillAsync((nombre % 10 + 1).ToString());
-            await BoutonConnexion(page).ClickAsync();
+            await ClicDeSouris(page, BoutonConnexion(page));
             await Assertions.Expect(page.GetByText("Le code sécurité est invalide")).ToBeVisibleAsync();
 
             await saisie.FillAsync(nombre.ToString());
-            await BoutonConnexion(page).ClickAsync();
+            await ClicDeSouris(page, BoutonConnexion(page));
             await page.WaitForURLAsync("**/parapheur");
         }
         finally
