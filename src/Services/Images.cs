@@ -124,34 +124,41 @@ public class Images
     {
         using (await LockElements.LockAsync())
         {
-            // Reset before the host check, so a host id of 0 or less, or a failed call, leaves an
-            // empty set and the defaults apply.
-            imagesPersonnalisees = new Dictionary<string, string>();
-
-            if (idHote <= 0)
+            // Filled aside and swapped in whole, so that a page rendering meanwhile (the sign-in page
+            // and the layout both initialise) sees the previous set, never a half-filled one. A host
+            // id of 0 or less, or a failed call, leaves an empty set and the defaults apply.
+            var images = new Dictionary<string, string>();
+            try
             {
-                return;
-            }
-
-            var response = await httpClient.GetAsync($"Options/Images?idHote={idHote}");
-
-            if (!response.IsSuccessStatusCode)
-            {
-                return;
-            }
-
-            var cles = JsonConvert.DeserializeObject<string[]>(await response.Content.ReadAsStringAsync());
-
-            foreach (var cle in cles)
-            {
-                // Skips duplicate keys sent by the server; the first one wins.
-                if (imagesPersonnalisees.ContainsKey(cle))
+                if (idHote <= 0)
                 {
-                    continue;
+                    return;
                 }
 
-                // Each image is fetched one after another and stored as a data URI.
-                imagesPersonnalisees.Add(cle, await ObtenirImageBase64($"Options/Image?cle={cle}&idHote={idHote}"));
+                var response = await httpClient.GetAsync($"Options/Images?idHote={idHote}");
+
+                if (!response.IsSuccessStatusCode)
+                {
+                    return;
+                }
+
+                var cles = JsonConvert.DeserializeObject<string[]>(await response.Content.ReadAsStringAsync());
+
+                foreach (var cle in cles)
+                {
+                    // Skips duplicate keys sent by the server; the first one wins.
+                    if (images.ContainsKey(cle))
+                    {
+                        continue;
+                    }
+
+                    // Each image is fetched one after another and stored as a data URI.
+                    images.Add(cle, await ObtenirImageBase64($"Options/Image?cle={cle}&idHote={idHote}"));
+                }
+            }
+            finally
+            {
+                imagesPersonnalisees = images;
             }
         }
 

@@ -1,3 +1,5 @@
+using System.Text.RegularExpressions;
+using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Playwright;
 
 namespace CoreUiBlazor.Tests;
@@ -107,6 +109,41 @@ public class OptionsTests(Application application) : IClassFixture<Application>
         await Assertions.Expect(ligne.Locator("img")).ToHaveAttributeAsync("src", "/_images/logo/beltaria.png");
         await OuvrirConnexionSecondaire(connexion);
         await Assertions.Expect(connexion.Locator("img[alt='Logo beltaRia']")).ToHaveAttributeAsync("src", "/_images/logo/beltaria.png");
+    }
+
+    [Fact]
+    public async Task LesImagesDUnNouvelHoteSAffichentMemeSurUnReseauLent()
+    {
+        const string Vert = "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4z8AAAAMBAQDJ/pLvAAAAAElFTkSuQmCC";
+        var page = await Ouvrir("application/personnalisationHote");
+        await page.GetByRole(AriaRole.Button, new() { Name = "Ajouter" }).ClickAsync();
+        var dialogue = page.Locator(".mud-dialog");
+        await dialogue.GetByLabel("Nom").FillAsync("Nord");
+        await dialogue.GetByLabel("Url").FillAsync("hote=nord");
+        await dialogue.GetByRole(AriaRole.Button, new() { Name = "Enregistrer" }).ClickAsync();
+        try
+        {
+            await ChoisirHote(page, "Nord : hote=nord");
+            await Onglet(page, "Images").ClickAsync();
+            foreach (var (libelle, png) in new[] { ("Image d'accueil", Vert), ("Logo barre navigation", Png) })
+            {
+                var ligne = Ligne(page, libelle);
+                await ligne.Locator("input[type=file]").SetInputFilesAsync(new FilePayload { Name = "image.png", MimeType = "image/png", Buffer = Convert.FromBase64String(png) });
+                await Assertions.Expect(ligne.Locator("img")).ToHaveAttributeAsync("src", "data:image/png;base64," + png);
+            }
+
+            // Réseau lent : la mise en page principale, démarrée sur la page de connexion aussi, recharge les images tant que
+            // les textes ne sont pas arrivés ; la page de connexion s'affiche pendant ce second chargement.
+            var connexion = await application.NouvellePage();
+            await connexion.RouteAsync(new Regex(@"(textes\.json|Options/Textes\?|Options/Image\?)"), async r => { await Task.Delay(1000); await r.ContinueAsync(); });
+            await connexion.GotoAsync("?hote=nord");
+            await Assertions.Expect(connexion.Locator("img[alt='Image principale']")).ToHaveAttributeAsync("src", "data:image/png;base64," + Vert);
+            await Assertions.Expect(connexion.Locator("img[alt='Logo beltaRia']")).ToHaveAttributeAsync("src", "data:image/png;base64," + Png);
+        }
+        finally
+        {
+            application.Serveur.Services.GetRequiredService<Serveur.Magasin>().Hotes.RemoveAll(h => h.Url == "hote=nord");
+        }
     }
 
     [Fact]
