@@ -55,8 +55,6 @@ namespace CoreUiBlazor.Pages.Administration.Utilisateurs
 
         protected override async Task OnInitializedAsync()
         {
-            MudDialog.SetTitle(IdService != 0 ? "Édition service : " + LibelleService : "Création d'un nouveau service");
-
             clientUtilisateurs = new ClientApi.Utilisateurs(HttpClient);
             clientDroits = new Droits(HttpClient, CacheSession);
 
@@ -174,9 +172,8 @@ namespace CoreUiBlazor.Pages.Administration.Utilisateurs
                 { x => x.TousLesUtilisateurs, tousLesUtilisateurs }
             };
 
-            // The title is left empty here because OnInitializedAsync sets it from IdService and
-            // LibelleService.
-            return await dialogService.Show<DialogEditionService>("", parameters, options).Result;
+            var titre = isCreation ? "Création d'un nouveau service" : "Édition service : " + treeviewItem.Libelle;
+            return await dialogService.Show<DialogEditionService>(titre, parameters, options).Result;
         }
 
         private async Task SupprimerUtilisateur(Utilisateur utilisateur)

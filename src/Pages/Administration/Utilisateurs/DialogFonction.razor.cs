@@ -54,7 +54,6 @@ namespace CoreUiBlazor.Pages.Administration.Utilisateurs
 
         protected override async Task OnInitializedAsync()
         {
-            MudDialog.SetTitle(IdFonction > 0 ? $"Édition fonction : {LibelleFonction}" : "Création d'une nouvelle fonction");
             clientUtilisateurs = new Administration.ClientApi.Utilisateurs(HttpClient);
 
             if (IdFonction > 0)
@@ -150,8 +149,8 @@ namespace CoreUiBlazor.Pages.Administration.Utilisateurs
                 { x => x.FullHeight, !isCreation },
                 { x => x.TousLesUtilisateurs, tousLesUtilisateurs }
             };
-            // The title is empty here because OnInitializedAsync sets it from the mode.
-            var dialog = dialogService.Show<DialogFonction>(string.Empty, parameters, options);
+            var titre = isCreation ? "Création d'une nouvelle fonction" : $"Édition fonction : {treeviewItem.Libelle}";
+            var dialog = dialogService.Show<DialogFonction>(titre, parameters, options);
             var result = await dialog.Result;
             return result;
         }
