@@ -110,8 +110,8 @@ public class ConnexionTests : IClassFixture<Application>
         }
     }
 
-    [Fact]
-    public async Task ConserverLaSessionReconnecteAUneNouvelleVisite()
+    /// <summary>Connexion de l'administrateur par le formulaire, « Conserver la session » coché.</summary>
+    private async Task<IPage> ConnecterEnConservantLaSession()
     {
         var page = await application.NouvellePage();
         await page.GotoAsync("");
@@ -119,6 +119,13 @@ public class ConnexionTests : IClassFixture<Application>
         await page.GetByText("Conserver la session").ClickAsync();
         await BoutonConnexion(page).ClickAsync();
         await page.WaitForURLAsync("**/parapheur");
+        return page;
+    }
+
+    [Fact]
+    public async Task ConserverLaSessionReconnecteAUneNouvelleVisite()
+    {
+        var page = await ConnecterEnConservantLaSession();
         var cle = await page.EvaluateAsync<string>("localStorage.getItem('connexion')");
         Assert.Contains(cle.Trim('"'), Magasin.Sessions.Keys);
 
@@ -131,12 +138,7 @@ public class ConnexionTests : IClassFixture<Application>
     [Fact]
     public async Task SeDeconnecterDepuisLaBarreOublieLaConnexion()
     {
-        var page = await application.NouvellePage();
-        await page.GotoAsync("");
-        await Remplir(page, "admin", "Admin@1234");
-        await page.GetByText("Conserver la session").ClickAsync();
-        await BoutonConnexion(page).ClickAsync();
-        await page.WaitForURLAsync("**/parapheur");
+        var page = await ConnecterEnConservantLaSession();
         var deconnexion = page.GetByRole(AriaRole.Button, new() { Name = "Se déconnecter" });
         var dialogue = page.Locator(".mud-dialog");
         Task<string> Stocke(string stockage, string cle) => page.EvaluateAsync<string>($"{stockage}.getItem('{cle}')");
