@@ -45,11 +45,8 @@ public class OptionsTests(Application application) : IClassFixture<Application>
     public async Task UnHoteEstAjouteModifiePuisSupprime()
     {
         var page = await Ouvrir("application/personnalisationHote");
-        await page.GetByRole(AriaRole.Button, new() { Name = "Ajouter" }).ClickAsync();
+        await AjouterHote(page, "Annexe", "hote=annexe");
         var dialogue = page.Locator(".mud-dialog");
-        await dialogue.GetByLabel("Nom").FillAsync("Annexe");
-        await dialogue.GetByLabel("Url").FillAsync("hote=annexe");
-        await dialogue.GetByRole(AriaRole.Button, new() { Name = "Enregistrer" }).ClickAsync();
         await Assertions.Expect(page.GetByText("Hôte enregistré")).ToBeVisibleAsync();
 
         await ChoisirHote(page, "Annexe : hote=annexe");
@@ -116,11 +113,7 @@ public class OptionsTests(Application application) : IClassFixture<Application>
     {
         const string Vert = "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4z8AAAAMBAQDJ/pLvAAAAAElFTkSuQmCC";
         var page = await Ouvrir("application/personnalisationHote");
-        await page.GetByRole(AriaRole.Button, new() { Name = "Ajouter" }).ClickAsync();
-        var dialogue = page.Locator(".mud-dialog");
-        await dialogue.GetByLabel("Nom").FillAsync("Nord");
-        await dialogue.GetByLabel("Url").FillAsync("hote=nord");
-        await dialogue.GetByRole(AriaRole.Button, new() { Name = "Enregistrer" }).ClickAsync();
+        await AjouterHote(page, "Nord", "hote=nord");
         try
         {
             await ChoisirHote(page, "Nord : hote=nord");
@@ -194,6 +187,16 @@ public class OptionsTests(Application application) : IClassFixture<Application>
         var page = await application.Connecter("superadmin", "Super@dmin1");
         await page.GotoAsync(chemin);
         return page;
+    }
+
+    /// <summary>Ajoute un hôte par la boîte du bouton « Ajouter ».</summary>
+    private static async Task AjouterHote(IPage page, string nom, string url)
+    {
+        await page.GetByRole(AriaRole.Button, new() { Name = "Ajouter" }).ClickAsync();
+        var dialogue = page.Locator(".mud-dialog");
+        await dialogue.GetByLabel("Nom").FillAsync(nom);
+        await dialogue.GetByLabel("Url").FillAsync(url);
+        await dialogue.GetByRole(AriaRole.Button, new() { Name = "Enregistrer" }).ClickAsync();
     }
 
     /// <summary>
