@@ -76,6 +76,8 @@ public class OptionsTests(Application application) : IClassFixture<Application>
         await Assertions.Expect(page.GetByText("Enregistrement des textes réussi")).ToBeVisibleAsync();
         var connexion = await OuvrirConnexionSecondaire();
         await Assertions.Expect(connexion.GetByRole(AriaRole.Heading, new() { Name = "Bonjour à l'annexe" })).ToBeVisibleAsync();
+        // La notification suivante ne se confond pas avec celle de l'enregistrement.
+        await Assertions.Expect(page.GetByText("Enregistrement des textes réussi")).ToBeHiddenAsync();
 
         await page.GetByRole(AriaRole.Button, new() { Name = "Réinitialiser" }).ClickAsync();
         await page.GetByRole(AriaRole.Button, new() { Name = "Valider" }).ClickAsync();
