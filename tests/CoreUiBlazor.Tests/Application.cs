@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.Playwright;
 
@@ -52,7 +53,7 @@ public sealed class Application : IAsyncLifetime
         await page.Locator("#login").FillAsync(nom);
         await page.Locator("#password").FillAsync(motDePasse);
         await page.GetByRole(AriaRole.Button, new() { Name = "Connexion", Exact = true }).ClickAsync();
-        await page.WaitForURLAsync(u => !u.EndsWith("/") || u.Contains("profil"));
+        await Assertions.Expect(page).ToHaveURLAsync(new Regex("[^/]$|profil"));
         return page;
     }
 

@@ -1,5 +1,6 @@
 using System.Net.Http.Json;
 using System.Text.Json;
+using System.Text.RegularExpressions;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Playwright;
 using Serveur;
@@ -75,7 +76,7 @@ public class ConnexionTests : IClassFixture<Application>
         await page.Locator("#password").FillAsync("Admin@1234");
         await page.Locator("#password").PressAsync("Enter");
         // Première entrée du menu haut du module Parapheur donnée par le serveur.
-        await page.WaitForURLAsync("**/parapheur");
+        await Assertions.Expect(page).ToHaveURLAsync(new Regex("/parapheur$"));
     }
 
     [Fact]
@@ -102,7 +103,7 @@ public class ConnexionTests : IClassFixture<Application>
 
             await saisie.FillAsync(nombre.ToString());
             await ClicDeSouris(page, BoutonConnexion(page));
-            await page.WaitForURLAsync("**/parapheur");
+            await Assertions.Expect(page).ToHaveURLAsync(new Regex("/parapheur$"));
         }
         finally
         {
@@ -118,7 +119,7 @@ public class ConnexionTests : IClassFixture<Application>
         await Remplir(page, "admin", "Admin@1234");
         await page.GetByText("Conserver la session").ClickAsync();
         await BoutonConnexion(page).ClickAsync();
-        await page.WaitForURLAsync("**/parapheur");
+        await Assertions.Expect(page).ToHaveURLAsync(new Regex("/parapheur$"));
         return page;
     }
 
@@ -132,7 +133,7 @@ public class ConnexionTests : IClassFixture<Application>
         // Nouvel onglet : stockage de session vide, la clé conservée connecte.
         var autre = await page.Context.NewPageAsync();
         await autre.GotoAsync("");
-        await autre.WaitForURLAsync("**/parapheur");
+        await Assertions.Expect(autre).ToHaveURLAsync(new Regex("/parapheur$"));
     }
 
     [Fact]
@@ -167,7 +168,7 @@ public class ConnexionTests : IClassFixture<Application>
 
         await Remplir(page, "admin", "Admin@1234");
         await BoutonConnexion(page).ClickAsync();
-        await page.WaitForURLAsync("**/parapheur");
+        await Assertions.Expect(page).ToHaveURLAsync(new Regex("/parapheur$"));
     }
 
     [Fact]
@@ -175,13 +176,13 @@ public class ConnexionTests : IClassFixture<Application>
     {
         var page = await application.NouvellePage();
         await page.GotoAsync("?token=" + await CleApi("admin", "Admin@1234"));
-        await page.WaitForURLAsync("**/parapheur");
+        await Assertions.Expect(page).ToHaveURLAsync(new Regex("/parapheur$"));
 
         string ticket = null;
         await Modifier(m => ticket = m.NouveauTicket(m.TrouverUtilisateur("admin")));
         page = await application.NouvellePage();
         await page.GotoAsync($"?usr=admin&ticket={ticket}");
-        await page.WaitForURLAsync("**/parapheur");
+        await Assertions.Expect(page).ToHaveURLAsync(new Regex("/parapheur$"));
     }
 
     [Fact]
@@ -195,12 +196,12 @@ public class ConnexionTests : IClassFixture<Application>
         await bouton.ClickAsync();
         await page.GetByLabel("Nom d'utilisateur").FillAsync("admin");
         await page.GetByRole(AriaRole.Button, new() { Name = "Se connecter" }).ClickAsync();
-        await page.WaitForURLAsync("**/parapheur");
+        await Assertions.Expect(page).ToHaveURLAsync(new Regex("/parapheur$"));
 
         // Une seule méthode, sans mot de passe : elle est suivie d'office (la carte connecte « utilisateur »).
         page = await application.NouvellePage();
         await page.GotoAsync("connexion/sso");
-        await page.WaitForURLAsync("**/parapheur");
+        await Assertions.Expect(page).ToHaveURLAsync(new Regex("/parapheur$"));
 
         page = await application.NouvellePage();
         await page.GotoAsync("connexion/sso?invalid=1");
@@ -273,7 +274,7 @@ public class ConnexionTests : IClassFixture<Application>
         try
         {
             var page = await application.Connecter("jdupont", "Dupont@2024");
-            await page.WaitForURLAsync("**/profil?mdp=true");
+            await Assertions.Expect(page).ToHaveURLAsync(new Regex(@"/profil\?mdp=true$"));
         }
         finally
         {
@@ -286,10 +287,10 @@ public class ConnexionTests : IClassFixture<Application>
     {
         var page = await application.NouvellePage();
         await page.GotoAsync("profil");
-        await page.WaitForURLAsync(u => u.Contains("returnUrl=profil"));
+        await Assertions.Expect(page).ToHaveURLAsync(new Regex("returnUrl=profil"));
         await Remplir(page, "admin", "Admin@1234");
         await BoutonConnexion(page).ClickAsync();
-        await page.WaitForURLAsync(u => new Uri(u).AbsolutePath == "/profil");
+        await Assertions.Expect(page).ToHaveURLAsync(new Regex(@"/profil(\?|$)"));
     }
 
     [Fact]
@@ -299,7 +300,7 @@ public class ConnexionTests : IClassFixture<Application>
         var page = await application.NouvellePage();
         await page.GotoAsync("v4/accueil?utilisateur=admin");
         await page.GotoAsync("");
-        await page.WaitForURLAsync("**/parapheur");
+        await Assertions.Expect(page).ToHaveURLAsync(new Regex("/parapheur$"));
 
         // Sans session V4, la page demande la déconnexion de la V4.
         page = await application.NouvellePage();
@@ -317,7 +318,7 @@ public class ConnexionTests : IClassFixture<Application>
             await page.GotoAsync("");
             await Remplir(page, "utilisateur", "Utilisateur@1");
             await BoutonConnexion(page).ClickAsync();
-            await page.WaitForURLAsync("**/v4/accueil*");
+            await Assertions.Expect(page).ToHaveURLAsync(new Regex("/v4/accueil"));
             await Assertions.Expect(page.Locator("#utilisateur")).ToHaveTextAsync("utilisateur");
         }
         finally
@@ -330,7 +331,7 @@ public class ConnexionTests : IClassFixture<Application>
     public async Task UnRechargementGardeLUtilisateurConnecte()
     {
         var page = await application.Connecter("admin", "Admin@1234");
-        await page.WaitForURLAsync("**/parapheur");
+        await Assertions.Expect(page).ToHaveURLAsync(new Regex("/parapheur$"));
         await page.ReloadAsync();
         await Assertions.Expect(page.GetByText("Module Parapheur (stand-in)", new() { Exact = false })).ToBeVisibleAsync();
         Assert.EndsWith("/parapheur", page.Url);

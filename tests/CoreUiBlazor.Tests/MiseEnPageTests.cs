@@ -39,7 +39,7 @@ public class MiseEnPageTests(Application application) : IClassFixture<Applicatio
         await Expect(tiroir.GetByRole(AriaRole.Link, new() { Name = "Circuits de validation" }).Locator(".mud-chip")).ToHaveTextAsync("0");
         await tiroir.GetByRole(AriaRole.Button, new() { Name = "Facture" }).ClickAsync();
         await tiroir.GetByRole(AriaRole.Link, new() { Name = "Facture" }).ClickAsync();
-        await page.WaitForURLAsync("**/facture");
+        await Expect(page).ToHaveURLAsync(new Regex("/facture$"));
         await Expect(page.GetByRole(AriaRole.Heading, new() { Name = "Facture" })).ToBeVisibleAsync();
 
         var simple = await application.Connecter("utilisateur", "Utilisateur@1");
@@ -88,7 +88,7 @@ public class MiseEnPageTests(Application application) : IClassFixture<Applicatio
         await dialogue.GetByPlaceholder("Rechercher").FillAsync("lac");
         await lignes.ClickAsync();
 
-        await page.WaitForURLAsync("**/profil");
+        await Expect(page).ToHaveURLAsync(new Regex("/profil$"));
         await Expect(Bouton(page, "Organisation Communauté de communes du Lac")).ToBeVisibleAsync();
         await Expect(Bouton(page, "Service Finances")).ToBeVisibleAsync();
         // Le menu suit l'organisation : pas de module Helios dans la seconde.
@@ -108,7 +108,7 @@ public class MiseEnPageTests(Application application) : IClassFixture<Applicatio
         await Bouton(page, "Service Ressources humaines").ClickAsync();
         await page.Locator(".mud-dialog tr.e-row", new() { HasText = "Paie" }).ClickAsync();
 
-        await page.WaitForURLAsync("**/profil");
+        await Expect(page).ToHaveURLAsync(new Regex("/profil$"));
         await Expect(Bouton(page, "Service Paie")).ToBeVisibleAsync();
         await page.ReloadAsync();
         await Expect(Bouton(page, "Service Paie")).ToBeVisibleAsync();
@@ -149,14 +149,14 @@ public class MiseEnPageTests(Application application) : IClassFixture<Applicatio
     {
         var page = await application.Connecter("utilisateur", "Utilisateur@1");
         await page.GotoAsync("dossiers/42?onglet=2");
-        await page.WaitForURLAsync("**/v4/**");
+        await Expect(page).ToHaveURLAsync(new Regex("/v4/"));
         await Expect(page.Locator("#chemin")).ToHaveTextAsync("dossiers/42?onglet=2&utilisateur=utilisateur");
 
         var admin = await application.Connecter("admin", "Admin@1234");
         var tiroir = admin.Locator(".mud-drawer");
         await tiroir.HoverAsync();
         await tiroir.GetByRole(AriaRole.Link, new() { Name = "Administration V4" }).ClickAsync();
-        await admin.WaitForURLAsync("**/v4/**");
+        await Expect(admin).ToHaveURLAsync(new Regex("/v4/"));
         await Expect(admin.Locator("#chemin")).ToHaveTextAsync("administration?utilisateur=admin");
     }
 
@@ -165,7 +165,7 @@ public class MiseEnPageTests(Application application) : IClassFixture<Applicatio
     {
         var page = await application.Connecter("utilisateur", "Utilisateur@1");
         await page.GotoAsync("administration/utilisateurs");
-        await page.WaitForURLAsync("**/profil");
+        await Expect(page).ToHaveURLAsync(new Regex("/profil$"));
     }
 }
 

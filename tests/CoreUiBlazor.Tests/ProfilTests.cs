@@ -137,7 +137,7 @@ public class ProfilTests(Application application) : IClassFixture<Application>
             await Expect(dialogue).ToHaveCountAsync(0);
 
             var suivante = await application.Connecter("jdupont", "nouveau2025x");
-            await suivante.WaitForURLAsync("**/parapheur");
+            await Expect(suivante).ToHaveURLAsync(new Regex("/parapheur$"));
         }
         finally
         {
@@ -217,7 +217,7 @@ public class ProfilTests(Application application) : IClassFixture<Application>
         await Expect(refusee.Locator("#login")).ToBeVisibleAsync();
         var acceptee = await application.NouvellePage();
         await acceptee.GotoAsync("?token=" + nouvelle);
-        await acceptee.WaitForURLAsync("**/parapheur");
+        await Expect(acceptee).ToHaveURLAsync(new Regex("/parapheur$"));
         Assert.DoesNotContain("parapheur", refusee.Url);
     }
 
