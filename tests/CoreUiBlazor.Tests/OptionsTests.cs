@@ -64,6 +64,25 @@ public class OptionsTests(Application application) : IClassFixture<Application>
         await Assertions.Expect(TexteBienvenue(page)).ToHaveValueAsync("Bienvenue sur le portail");
         await page.Locator(".select-hote div.mud-select").First.ClickAsync();
         await Assertions.Expect(page.Locator(".mud-popover-open .mud-list-item")).ToHaveTextAsync(["Par défaut", "Secondaire : hote=secondaire"]);
+
+        // Le dernier hôte supprimé, un hôte par défaut le remplace comme au chargement.
+        var magasin = application.Serveur.Services.GetRequiredService<Serveur.Magasin>();
+        var hotes = magasin.Hotes.ToList();
+        try
+        {
+            magasin.Hotes.RemoveAll(h => h.Url != "hote=secondaire");
+            await page.ReloadAsync();
+            await Assertions.Expect(page.Locator(".select-hote input").First).ToHaveValueAsync("Secondaire : hote=secondaire");
+            await page.GetByRole(AriaRole.Button, new() { Name = "Supprimer" }).ClickAsync();
+            await page.GetByRole(AriaRole.Button, new() { Name = "Valider" }).ClickAsync();
+            await Assertions.Expect(page.Locator(".select-hote input").First).ToHaveValueAsync("Par défaut");
+            Assert.Equal(["Par défaut"], magasin.Hotes.Select(h => h.Nom));
+        }
+        finally
+        {
+            magasin.Hotes.Clear();
+            magasin.Hotes.AddRange(hotes);
+        }
     }
 
     [Fact]
@@ -149,11 +168,16 @@ public class OptionsTests(Application application) : IClassFixture<Application>
         // L'onglet ouvert suit le changement d'hôte : la période amorcée de l'hôte « Secondaire » s'affiche.
         await ChoisirHote(page, "Secondaire : hote=secondaire");
         await Assertions.Expect(page.GetByText("du 01/01/2024 au 31/12/2099")).ToBeVisibleAsync();
+        // Une date effacée dans le sélecteur modifiable est refusée à l'enregistrement.
+        var dates = page.Locator(".date-range-informations input");
+        await dates.First.FillAsync("");
+        await dates.First.PressAsync("Tab");
+        await page.GetByRole(AriaRole.Button, new() { Name = "Enregistrer" }).ClickAsync();
+        await Assertions.Expect(page.GetByText("Enregistrement du message d'information impossible : dates incomplètes")).ToBeVisibleAsync();
 
         await page.Locator("textarea.e-content").FillAsync("<p>Fermeture exceptionnelle lundi</p>");
         await page.GetByText("Une fois").ClickAsync();
         string Jour(int jours) => DateTime.Today.AddDays(jours).ToString("dd/MM/yyyy");
-        var dates = page.Locator(".date-range-informations input");
         await dates.First.FillAsync(Jour(-1));
         await dates.Last.FillAsync(Jour(1));
         await dates.Last.PressAsync("Tab");

@@ -135,7 +135,7 @@ public class OrganisationTests(Application application) : IClassFixture<Applicat
     [Theory]
     [InlineData(nameof(Resources.GestionConnexionsAncienneVersion), Organisations.TypeV4)]
     [InlineData(nameof(Resources.GestionConnexionsNouvelleVersion), "Gestion des connexions V5")]
-    [InlineData(nameof(Resources.GestionConnexionsVersionDefaut), Organisations.TypeDefaut)]
+    [InlineData(nameof(Resources.GestionConnexionsVersionDefaut), "Gestion des connexions défaut")]
     public void DefinirTypeStockeLeTypeQueLeServeurEtObtenirLibelleTypeRelisent(string ressource, string type)
     {
         var libelle = Resources.ResourceManager.GetString(ressource);

@@ -49,12 +49,14 @@ namespace CoreUiBlazor.Pages.Administration
 
         private async Task ChangerType(Connexion connexion, string valeur)
         {
-            // Type is changed in memory before the save; on failure it is not rolled back, so the
-            // grid keeps the unsaved choice until reload.
+            // Type is changed in memory before the save; on failure it is rolled back, so the grid
+            // keeps showing the stored choice.
+            var ancienType = connexion.Type;
             connexion.DefinirType(valeur);
             var valeurRetour = await EnregistrerModificationType(connexion);
             if (valeurRetour == false)
             {
+                connexion.Type = ancienType;
                 this.Snackbar.Add(Resources.ErreurEnregistrementType, Severity.Error);
                 return;
             }
@@ -68,12 +70,13 @@ namespace CoreUiBlazor.Pages.Administration
             // Identifiant -1 is the route id this page also reads the default from; the checkbox
             // only offers the two explicit versions, never the default label.
             Connexion connexion = new Connexion() { Identifiant = -1, Type = valeur == true ? Resources.GestionConnexionsV5 : Resources.GestionConnexionsV4 };
-            // The checkbox value is kept even if the save below fails, so the page can show a
+            // The checkbox value goes back if the save below fails, so the page never shows a
             // setting the server refused.
             this.valeurDefaut = valeur;
             var valeurRetour = await EnregistrerModificationType(connexion);
             if (valeurRetour == false)
             {
+                this.valeurDefaut = !valeur;
                 this.Snackbar.Add(Resources.ErreurEnregistrementTypeDefaut, Severity.Error);
                 return;
             }

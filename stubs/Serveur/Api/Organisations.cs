@@ -8,7 +8,7 @@ namespace Serveur.Api;
 public static class Organisations
 {
     public const string TypeV4 = "Gestion des connexions V4";
-    public const string TypeDefaut = "Gestion des connexions version défaut";
+    public const string TypeDefaut = "Gestion des connexions défaut";
 
     public static void Mapper(RouteGroupBuilder anonyme, RouteGroupBuilder connecte)
     {

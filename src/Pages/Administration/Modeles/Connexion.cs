@@ -21,7 +21,7 @@ public partial class Connexion
     {
         if (valeur == Resources.GestionConnexionsVersionDefaut)
         {
-            this.Type = Resources.GestionConnexionsVersionDefaut;
+            this.Type = Resources.GestionConnexionsDefaut;
         }
         else if (valeur == Resources.GestionConnexionsNouvelleVersion)
         {

@@ -60,7 +60,8 @@ public class OptionsImages : ComponentBase
         await using var ms = new MemoryStream();
         // OpenReadStream defaults to a small size limit. int.MaxValue lifts it, so the whole file
         // is copied into memory whatever its size.
-        await e.File.OpenReadStream(int.MaxValue).CopyToAsync(ms);
+        await using var flux = e.File.OpenReadStream(int.MaxValue);
+        await flux.CopyToAsync(ms);
         // The new picture is kept as a data URL in the row, so the table can show it without
         // fetching it again from the server.
         var base64 = "data:image/png;base64," + Convert.ToBase64String(ms.ToArray());
@@ -92,23 +93,35 @@ public class OptionsImages : ComponentBase
             return;
         }
         chargement = true;
-        // The server copy is deleted first. The default picture is only looked up afterwards, and
-        // only for the key that was clicked.
-        await HttpClient.DeleteAsync($"Options/ImageSupprimer?cle={cle}&idHote={Hote.Identifiant}");
-        // The key may be missing from Images. In that case only the re-render below happens.
-        var base64 = Images.FirstOrDefault(i => i.Cle == cle);
-        if (base64 is not null)
+        try
         {
-            base64.Valeur = ServiceImages.ObtenirImageParDefaut(cle);
-            // As in EnvoyerImage, the value held by the image service is only updated when the
-            // host has no Url.
-            if (string.IsNullOrEmpty(Hote.Url))
+            // The server copy is deleted first. The default picture is only looked up afterwards, and
+            // only for the key that was clicked.
+            // A refusal leaves the row and the service's picture as they are.
+            var reponse = await HttpClient.DeleteAsync($"Options/ImageSupprimer?cle={cle}&idHote={Hote.Identifiant}");
+            if (!reponse.IsSuccessStatusCode)
             {
-                ServiceImages.ModifierValeurImagePersonnalisee(base64.Cle, base64.Valeur);
+                Snackbar.Add("Réinitialisation de l'image impossible", Severity.Error);
+                return;
             }
+            // The key may be missing from Images. In that case only the re-render below happens.
+            var base64 = Images.FirstOrDefault(i => i.Cle == cle);
+            if (base64 is not null)
+            {
+                base64.Valeur = ServiceImages.ObtenirImageParDefaut(cle);
+                // As in EnvoyerImage, the value held by the image service is only updated when the
+                // host has no Url.
+                if (string.IsNullOrEmpty(Hote.Url))
+                {
+                    ServiceImages.ModifierValeurImagePersonnalisee(base64.Cle, base64.Valeur);
+                }
+            }
+            StateHasChanged();
         }
-        StateHasChanged();
-        chargement = false;
+        finally
+        {
+            chargement = false;
+        }
     }
 
     /// <summary>

@@ -123,10 +123,15 @@ public class OptionsInformations : ComponentBase
 			Information.Contenu = " ";
 		}
 
-		// Both dates are written even when ActiverDate is false, and the picker is editable, so a
-		// cleared date makes .Value throw here.
-		Information.DateDebut = dateRange.Start.Value;
-		Information.DateFin = dateRange.End.Value;
+		// The picker is editable: a cleared date is refused while ActiverDate is set, and otherwise
+		// leaves the stored date as it was.
+		if (Information.ActiverDate && (dateRange.Start == null || dateRange.End == null))
+		{
+			Snackbar.Add("Enregistrement du message d'information impossible : dates incomplètes", Severity.Error);
+			return;
+		}
+		Information.DateDebut = dateRange.Start ?? Information.DateDebut;
+		Information.DateFin = dateRange.End ?? Information.DateFin;
 
 		// The service returns a bool; a failed save leaves the edited Information in memory and
 		// shows only an error toast.

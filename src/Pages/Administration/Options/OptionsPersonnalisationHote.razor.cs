@@ -187,8 +187,13 @@ namespace CoreUiBlazor.Pages.Administration.Options
                 Snackbar.Add("L'hôte " + selectedHote.Nom + " a bien été supprimé", Severity.Success);
                 // After a delete the first remaining host is selected and the tabs are reloaded
                 // for it. The host is removed by id: after Ajouter or Modifier the list holds new
-                // instances.
+                // instances. As on load, an empty list gets a default host.
                 hotes.RemoveAll(h => h.Identifiant == selectedHote.Identifiant);
+                if (!hotes.Any())
+                {
+                    await ServiceHotes.Enregistrer(new Hote { Nom = "Par défaut" });
+                    hotes = await ServiceHotes.ObtenirHotes();
+                }
                 selectedHote = hotes.FirstOrDefault();
                 await OnChange();
                 return;
