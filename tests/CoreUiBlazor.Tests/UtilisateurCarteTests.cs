@@ -214,6 +214,10 @@ public class UtilisateurCarteTests(Application application) : IClassFixture<Appl
         await Expect(fiche).ToHaveCountAsync(0);
         Assert.Equal("image/png", Magasin.TrouverUtilisateur("jdupont").Avatar?.Type);
         await Expect(page.GetByRole(AriaRole.Img, new() { Name = "Avatar jdupont" })).ToHaveAttributeAsync("src", new Regex("Avatar/Image/4\\?v=1$"));
+        // La fiche rouverte sans rechargement montre le nouvel avatar.
+        fiche = await Fiche(page, "jdupont");
+        await Expect(fiche.GetByRole(AriaRole.Img, new() { Name = "Avatar jdupont" })).ToHaveAttributeAsync("src", new Regex("Avatar/Image/4\\?v=1$"));
+        await Bouton(fiche, Resources.Annuler).ClickAsync();
 
         var sienne = await application.Connecter("jdupont", "Dupont@2024");
         await Expect(sienne.Locator(".person-card img")).ToHaveAttributeAsync("src", new Regex("Avatar/Image/4\\?v=1$"));
@@ -231,6 +235,10 @@ public class UtilisateurCarteTests(Application application) : IClassFixture<Appl
             await Choix(page, "Parapheur").ClickAsync();
             await Expect(fiche.GetByRole(AriaRole.Checkbox, new() { Name = "Consulter les circuits" })).ToBeCheckedAsync();
         }
+        // Sans module choisi, l'enregistrement est refusé.
+        await Onglet(fiche, "Droits").ClickAsync();
+        await Bouton(fiche, Resources.Sauvegarder).ClickAsync();
+        await Expect(page.GetByText("Sélectionnez un module")).ToBeVisibleAsync();
         await Parapheur();
         await fiche.GetByRole(AriaRole.Checkbox, new() { Name = "Créer des circuits" }).ClickAsync();
         await fiche.GetByRole(AriaRole.Checkbox, new() { Name = "Consulter les circuits" }).ClickAsync();

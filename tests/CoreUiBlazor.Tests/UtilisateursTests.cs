@@ -176,6 +176,9 @@ public class UtilisateursTests(Application application) : IClassFixture<Applicat
         var page = await OuvrirPage();
         await Menu(page, Noeud(page, "Ressources humaines"), "Éditer");
         await page.Locator(".mud-dialog .mud-tab", new() { HasText = "Droits" }).ClickAsync();
+        // Sans module choisi, l'enregistrement est refusé.
+        await Bouton(page.Locator(".mud-dialog"), "Enregistrer").ClickAsync();
+        await Expect(page.Locator(".mud-snackbar", new() { HasText = "Sélectionnez un module" })).ToBeVisibleAsync();
         await page.GetByLabel("Modules disponibles").ClickAsync();
         await page.Locator(".mud-popover-open").GetByText("Parapheur", new() { Exact = true }).ClickAsync();
         await page.GetByRole(AriaRole.Checkbox, new() { Name = "websignature avancée" }).ClickAsync();
@@ -203,7 +206,7 @@ public class UtilisateursTests(Application application) : IClassFixture<Applicat
         await page.GetByRole(AriaRole.Checkbox, new() { Name = "Choisir Anne Martin" }).CheckAsync();
         await page.GetByRole(AriaRole.Checkbox, new() { Name = "Choisir Sophie Leroy" }).CheckAsync();
         await Bouton(page.Locator(".mud-dialog"), "Valider").ClickAsync();
-        foreach (var (nom, choix) in new[] { ("Anne Martin", "Affecter"), ("Marc Bernard", "Affecter"), ("Sophie Leroy", "Déplacer") })
+        foreach (var (nom, choix) in new[] { ("Marc Bernard", "Affecter"), ("Sophie Leroy", "Déplacer"), ("Anne Martin", "Affecter") })
             await Bouton(page.Locator(".mud-dialog", new() { HasText = $"\"{nom}\" est déjà affecté" }), choix).ClickAsync();
 
         await Expect(Lignes(page).Filter(new() { HasText = "anne.martin" })).ToContainTextAsync("Direction générale");

@@ -51,7 +51,7 @@ public class Utilisateurs : ClientApiBase
     {
         return (await HttpClient.GetJsonAsync<List<Utilisateur>>(url) ?? new List<Utilisateur>())
             .OrderBy(u => u.Nom)
-            .OrderBy(u => u.Prenom)
+            .ThenBy(u => u.Prenom)
             .ToList();
     }
 

@@ -113,9 +113,15 @@ namespace CoreUiBlazor.Pages.Administration.Utilisateurs
             }
 
             // Saving rights needs a selected module; module stays null until the user picks one in
-            // the Droits tab, and module.Identifiant is read unguarded below.
+            // the Droits tab, so the save is refused until then.
             if (activePanelIndex == 1)
             {
+                if (module == null)
+                {
+                    Snackbar.Add("Sélectionnez un module", MudBlazor.Severity.Warning);
+                    return;
+                }
+
                 // Names are compared after ToLower, so these entries must stay lower case for the
                 // match to work.
                 List<string> libellesWebsignature = new List<string>(3) { "websignature simple", "websignature avancée", "websignature qualifiée" };

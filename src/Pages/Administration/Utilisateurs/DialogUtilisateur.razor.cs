@@ -207,8 +207,13 @@ namespace CoreUiBlazor.Pages.Administration.Utilisateurs
 
         private async Task SauvegarderOngletDroits()
         {
-            // Uses the module chosen in the Droits tab. clientDroits is created in
-            // OnInitializedAsync.
+            // Uses the module chosen in the Droits tab, refused while none is. clientDroits is
+            // created in OnInitializedAsync.
+            if (module == null)
+            {
+                Snackbar.Add("Sélectionnez un module", Severity.Warning);
+                return;
+            }
             if (await clientDroits.EnregistrerDroits(IdOrganisation, Utilisateur.Identifiant, module.Identifiant, fonctionnalites))
             {
                 Snackbar.Add("Droits enregistrés", Severity.Success);
@@ -323,7 +328,8 @@ namespace CoreUiBlazor.Pages.Administration.Utilisateurs
             await using (var ms = new MemoryStream())
             {
                 // Copie de l'image dans le MemoryStream
-                await image.OpenReadStream(int.MaxValue).CopyToAsync(ms);
+                await using var flux = image.OpenReadStream(int.MaxValue);
+                await flux.CopyToAsync(ms);
 
                 var inputStream = ms.ToArray();
 

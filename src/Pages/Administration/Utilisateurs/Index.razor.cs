@@ -86,11 +86,9 @@ namespace CoreUiBlazor.Pages.Administration.Utilisateurs
             stopwatch.Start();
             // Selects the "Tous les utilisateurs" node first, so the page opens on the whole
             // organisation; this call also fills tousLesUtilisateurs, which the badge count and
-            // user dialogs read. It is async void and is not awaited, so the lines below run
-            // before its user load has finished.
-            OnClickTreeviewItem(serviceFonctionTree.FirstOrDefault(s => s.TypeTreeItem == TypeTreeItem.TousUtilisateurs)!);
-            // Runs while OnClickTreeviewItem may still be waiting on the server, so at that moment
-            // it can only rebuild the table from the users already held.
+            // user dialogs read. It is awaited, so the users are loaded before the lines below.
+            await OnClickTreeviewItem(serviceFonctionTree.FirstOrDefault(s => s.TypeTreeItem == TypeTreeItem.TousUtilisateurs)!);
+            // The table is rebuilt from the users just loaded.
             RemplirTableau();
             Console.WriteLine($"Chargement des utilisateurs en {stopwatch.ElapsedMilliseconds} ms");
 
@@ -140,6 +138,8 @@ namespace CoreUiBlazor.Pages.Administration.Utilisateurs
                 treeviewItemsToReturn.Add(new ServiceFonctionTree("Aucun service", TypeTreeItem.AucunService));
                 //troisieme il faut obtenir les services racines
                 treeviewItemsToReturn.Add(new ServiceFonctionTree(PartageHelpersResources.ServiceRacine, TypeTreeItem.ServiceRacine) { IdentifiantService = -1, Fonctions = fonctionsRacines.OrderBy(f => f.Identifiant).ToList() });
+                // The fixed nodes need no further load: the root already holds its sorted functions.
+                return treeviewItemsToReturn.ToHashSet();
             }
             else
             {
@@ -177,7 +177,7 @@ namespace CoreUiBlazor.Pages.Administration.Utilisateurs
         /// progress for the whole load. A breadcrumb click also moves the list selection, because
         /// the tree was not clicked.
         /// </summary>
-        private async void OnClickTreeviewItem(ServiceFonctionTree treeviewItem, bool isBreadcrumb = false)
+        private async Task OnClickTreeviewItem(ServiceFonctionTree treeviewItem, bool isBreadcrumb = false)
         {
             if (isBreadcrumb)
             {
@@ -420,7 +420,7 @@ namespace CoreUiBlazor.Pages.Administration.Utilisateurs
             {
                 await EditerFonction(treeviewItem);
             }
-            OnClickTreeviewItem(currentTreeviewItem);
+            await OnClickTreeviewItem(currentTreeviewItem);
             ObtenirNombreUtilisateursSansService();
         }
 
@@ -462,8 +462,9 @@ namespace CoreUiBlazor.Pages.Administration.Utilisateurs
             if (dialogueRetour.Data is Service servicePromoteur)
             {
                 // The parent is reloaded, not the node itself, since a rename or move changes the
-                // parent's list of children.
-                await treeviewItem.Parent.Composant.ReloadAsync();
+                // parent's list of children. The root service has no parent to reload.
+                if (treeviewItem.Parent != null)
+                    await treeviewItem.Parent.Composant.ReloadAsync();
                 StateHasChanged();
             }
         }
@@ -577,13 +578,15 @@ namespace CoreUiBlazor.Pages.Administration.Utilisateurs
                 return;
             }
 
-            // An edited user replaces its entry in place; a new user also joins the full list (read by
-            // the badge count and the row selection) and updates the badge count. The table is rebuilt.
+            // An edited user replaces its entry in place, in the full list too (read by the badge count
+            // and the row selection); a new user joins both lists and updates the badge count. The
+            // table is rebuilt.
             var utilisateurExistant = utilisateurs.FirstOrDefault(u => u.Identifiant == retour.Identifiant);
             if (utilisateurExistant != null)
             {
                 var positionRetour = utilisateurs.IndexOf(utilisateurExistant);
                 utilisateurs[positionRetour] = retour;
+                tousLesUtilisateurs[tousLesUtilisateurs.FindIndex(u => u.Identifiant == retour.Identifiant)] = UtilisateurHelper.ObtenirModelesPourTableau([retour])[0];
             }
             else
             {
