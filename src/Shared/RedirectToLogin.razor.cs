@@ -33,9 +33,9 @@ public class RedirectToLogin : ComponentBase
         {
             var relativePath = Navigation.ToBaseRelativePath(Navigation.Uri);
             // An empty path goes straight to "/" with no returnUrl; otherwise the current relative
-            // path is passed unencoded, e.g. "dossiers/12" gives
-            // "/?returnUrl=dossiers/12&origin=v5".
-            var parameters = string.IsNullOrWhiteSpace(relativePath) ? "/" : $"/?returnUrl={relativePath}&origin=v5";
+            // path is passed encoded, with its own query string, e.g. "dossiers/12?onglet=2" gives
+            // "/?returnUrl=dossiers%2F12%3Fonglet%3D2&origin=v5".
+            var parameters = string.IsNullOrWhiteSpace(relativePath) ? "/" : $"/?returnUrl={Uri.EscapeDataString(relativePath)}&origin=v5";
 
             // Forcing a full load leaves the Blazor router so the login page is served by the
             // host.

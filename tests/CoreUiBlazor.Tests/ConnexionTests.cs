@@ -286,11 +286,12 @@ public class ConnexionTests : IClassFixture<Application>
     public async Task UnePageProtegeeRevientApresLaConnexion()
     {
         var page = await application.NouvellePage();
-        await page.GotoAsync("profil");
+        // L'adresse garde sa propre requête, à plusieurs paramètres.
+        await page.GotoAsync("profil?onglet=2&vue=1");
         await Assertions.Expect(page).ToHaveURLAsync(new Regex("returnUrl=profil"));
         await Remplir(page, "admin", "Admin@1234");
         await BoutonConnexion(page).ClickAsync();
-        await Assertions.Expect(page).ToHaveURLAsync(new Regex(@"/profil(\?|$)"));
+        await Assertions.Expect(page).ToHaveURLAsync(new Regex(@"/profil\?onglet=2&vue=1$"));
     }
 
     [Fact]
