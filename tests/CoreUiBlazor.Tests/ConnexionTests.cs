@@ -230,6 +230,21 @@ public class ConnexionTests : IClassFixture<Application>
     }
 
     [Fact]
+    public async Task LeMotDePasseOublieSignaleUneCoupureDuReseau()
+    {
+        var page = await application.NouvellePage();
+        await page.GotoAsync("");
+        await page.RouteAsync("**/Home/MotdePasseOublie", r => r.AbortAsync());
+        await page.GetByRole(AriaRole.Button, new() { Name = "Mot de passe oublié ?" }).ClickAsync();
+        var dialogue = page.GetByRole(AriaRole.Dialog);
+        await dialogue.GetByLabel("Adresse email").FillAsync("marc.bernard@valbourg.example");
+        await dialogue.GetByLabel("Nom d'utilisateur").FillAsync("admin");
+        await dialogue.GetByRole(AriaRole.Button, new() { Name = "Valider" }).ClickAsync();
+        await Assertions.Expect(page.GetByText("Problème lors de récupération de votre mot de passe", new() { Exact = false })).ToBeVisibleAsync();
+        await Assertions.Expect(dialogue).ToBeVisibleAsync();
+    }
+
+    [Fact]
     public async Task LeMessageDInformationSAfficheUneFoisDansSaPeriode()
     {
         // Le message de l'hôte « secondaire » (fréquence « une fois », période en cours).

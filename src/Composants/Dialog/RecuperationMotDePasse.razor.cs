@@ -36,12 +36,19 @@ namespace CoreUiBlazor.Composants.Dialog
             // null values encode as empty.
             string postData = "login=" + WebUtility.UrlEncode(NomUtilisateur) + "&email=" + WebUtility.UrlEncode(Email);
             bool envoiEmail = false;
-            var response = await HttpClient.PostAsync("Home/MotdePasseOublie", new StringContent(postData, System.Text.Encoding.UTF8, "application/x-www-form-urlencoded"));
-            if (response.IsSuccessStatusCode)
+            try
             {
-                // The response body must read "true" or "false"; any other text leaves envoiEmail
-                // false, and the error message is shown.
-                bool.TryParse(await response.Content.ReadAsStringAsync(), out envoiEmail);
+                var response = await HttpClient.PostAsync("Home/MotdePasseOublie", new StringContent(postData, System.Text.Encoding.UTF8, "application/x-www-form-urlencoded"));
+                if (response.IsSuccessStatusCode)
+                {
+                    // The response body must read "true" or "false"; any other text leaves envoiEmail
+                    // false, and the error message is shown.
+                    bool.TryParse(await response.Content.ReadAsStringAsync(), out envoiEmail);
+                }
+            }
+            catch (Exception ex) when (ex is HttpRequestException or TaskCanceledException)
+            {
+                // A network failure or a timeout leaves envoiEmail false: the error message is shown.
             }
 
             var message = envoiEmail ? CoreUiBlazor.Shared.Resources.EnvoiEmail : CoreUiBlazor.Shared.Resources.ErreurRecuperationMotDePasse;
