@@ -248,6 +248,30 @@ public class ProfilTests(Application application) : IClassFixture<Application>
     }
 
     [Fact]
+    public async Task LOngletDesNotificationsQuitteNeRelitPlusLeChoix()
+    {
+        try
+        {
+            var page = await Profil("jdupont", "Dupont@2024");
+            await page.RunAndWaitForResponseAsync(() => Onglet(page, "Notifications").ClickAsync(), "**/api/utilisateur/notifications");
+            await page.WaitForTimeoutAsync(500);
+            await Onglet(page, "Options de navigation").ClickAsync();
+            var lectures = 0;
+            page.Request += (_, requete) => { if (requete.Url.Contains("api/utilisateur/notifications")) lectures++; };
+            // Le changement de mode change l'état de l'authentification.
+            await page.Locator(".mud-select").First.ClickAsync();
+            await page.Locator(".mud-popover-open .mud-list-item", new() { HasTextString = "Test" }).ClickAsync();
+            await Expect(page.GetByText("Le mode de navigation a bien été modifié")).ToBeVisibleAsync();
+            await page.WaitForTimeoutAsync(1000);
+            Assert.Equal(0, lectures);
+        }
+        finally
+        {
+            await Modifier(m => m.TrouverUtilisateur("jdupont").TypeMessage = 1);
+        }
+    }
+
+    [Fact]
     public async Task DeviceInfoMontreLeNavigateurEtLeSysteme()
     {
         var page = await Profil("utilisateur", "Utilisateur@1", "Device Info");

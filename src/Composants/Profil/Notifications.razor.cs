@@ -21,7 +21,7 @@ namespace CoreUiBlazor.Composants.Profil;
 /// users can see it.
 /// </summary>
 [Authorize]
-public class Notifications : ComponentBase
+public class Notifications : ComponentBase, IDisposable
 {
     public bool RecevoirNotifications { get; set; } = default!;
     [Inject]
@@ -31,6 +31,8 @@ public class Notifications : ComponentBase
     private HttpClient HttpClient { get; set; }
 
     [Inject] private ResourcesHelper ResourcesHelper { get; set; } = default!;
+
+    private EventHandler rechargerNotification;
 
     /// <summary>
     /// The sequence numbers are fixed literals so Blazor can match each frame between renders. Keep
@@ -93,14 +95,14 @@ public class Notifications : ComponentBase
 
     /// <summary>
     /// The value is loaded once at start, then again whenever the authentication state changes, so
-    /// the switch follows the signed-in user.
+    /// the switch follows the signed-in user, until the component is disposed.
     /// </summary>
     protected override async Task OnInitializedAsync()
     {
         await ObtenirNotification();
         // This handler runs outside Blazor's event flow, which is why ObtenirNotification ends
         // with StateHasChanged.
-        AuthentificationState.StateChanged += async (sender, _) =>
+        AuthentificationState.StateChanged += rechargerNotification = async (sender, _) =>
         {
             await ObtenirNotification();
         };
@@ -126,5 +128,10 @@ public class Notifications : ComponentBase
             RecevoirNotifications = (bool)notification.GetPropertyValueIgnoreCase("Notification");
         }
         StateHasChanged();
+    }
+
+    public void Dispose()
+    {
+        AuthentificationState.StateChanged -= rechargerNotification;
     }
 }
