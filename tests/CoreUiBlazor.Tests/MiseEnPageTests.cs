@@ -115,6 +115,18 @@ public class MiseEnPageTests(Application application) : IClassFixture<Applicatio
     }
 
     [Fact]
+    public async Task UneErreurDuServeurFermeLeChoixDOrganisationEtDeService()
+    {
+        var page = await application.Connecter("utilisateur", "Utilisateur@1");
+        await page.RouteAsync(new Regex(@"api/(organisations/\d+|services/\d+/utilisateur/\d+)$"), r => r.FulfillAsync(new() { Status = 500 }));
+        await Bouton(page, "Organisation Mairie de Valbourg").ClickAsync();
+        await Expect(page.GetByText("Aucune autre organisation disponible")).ToBeVisibleAsync();
+        await Bouton(page, "Service Ressources humaines").ClickAsync();
+        await Expect(page.GetByText("Aucun autre service disponible")).ToBeVisibleAsync();
+        await Expect(page.GetByText("Une erreur est survenue", new() { Exact = false })).ToHaveCountAsync(0);
+    }
+
+    [Fact]
     public async Task UneNotificationDUnAdministrateurSAfficheAuxMembres()
     {
         try

@@ -100,6 +100,13 @@ public partial class OrganisationDialog : FluxorComponent
             return;
 
         var httpResponseMessage = await HttpClient.GetAsync($"api/organisations/{AuthentificationState.Value.Authentification.Utilisateur.Identifiant}");
+        // An error answer leaves the list empty, and uncached, so the dialog closes with its info
+        // message.
+        if (!httpResponseMessage.IsSuccessStatusCode)
+        {
+            organisations = new List<Organisation>();
+            return;
+        }
 
         var reponse = JsonSerializer.Generic.Utf8.Deserialize<List<Organisation>>(await httpResponseMessage.Content.ReadAsByteArrayAsync());
 

@@ -102,8 +102,14 @@ public class ServiceDialog : FluxorComponent
             return;
         }
         var u = AuthentificationState.Value.Authentification;
-        // The response status is not checked before the body is deserialised.
         var s = await HttpClient.GetAsync($"api/services/{u.Organisation.Identifiant}/utilisateur/{u.Utilisateur.Identifiant}");
+        // An error answer leaves the list empty, and uncached, so the dialog closes with its info
+        // message.
+        if (!s.IsSuccessStatusCode)
+        {
+            services = new List<Authentification.Modeles.Service>();
+            return;
+        }
         var lstServices =
             JsonSerializer.Generic.Utf8.Deserialize<List<Authentification.Modeles.Service>>(await s.Content
                 .ReadAsByteArrayAsync());
