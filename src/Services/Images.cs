@@ -21,6 +21,7 @@ public class Images
     private readonly NavigationManager navigation;
     private Dictionary<string, string> imagesDefaut;
     private Dictionary<string, string> imagesPersonnalisees;
+    private int idHoteImagesPersonnalisees;
 
 
     public Images(HttpClient httpClient, NavigationManager navigation, IConfiguration configuration)
@@ -128,6 +129,7 @@ public class Images
             // and the layout both initialise) sees the previous set, never a half-filled one. A host
             // id of 0 or less, or a failed call, leaves an empty set and the defaults apply.
             var images = new Dictionary<string, string>();
+            idHoteImagesPersonnalisees = idHote;
             try
             {
                 if (idHote <= 0)
@@ -228,13 +230,18 @@ public class Images
     {
         await using var ms = new MemoryStream();
         // int.MaxValue lifts the default read size limit, so the whole file is buffered in memory.
-        await file.OpenReadStream(int.MaxValue).CopyToAsync(ms);
+        await using var flux = file.OpenReadStream(int.MaxValue);
+        await flux.CopyToAsync(ms);
         var fileContents = ms.ToArray();
 
         await httpClient.UploadFile(fileContents, $"Options/Image?cle={cle}&idHote={idHote}", file.Name);
 
         // Après avoir modifie l'image dans la bdd il faut absolument la recharger .... sinon les fichiers sont dans un tableau et l'id qui correspond est le bon
-        // mais pas la bonne image
-        await ChargerImages(idHote);
+        // mais pas la bonne image (seulement pour l'hôte dont les images personnalisées sont chargées)
+        var images = await ChargerImages(idHote);
+        if (idHote == idHoteImagesPersonnalisees)
+        {
+            imagesPersonnalisees = images;
+        }
     }
 }

@@ -111,6 +111,27 @@ public class OptionsTests(Application application) : IClassFixture<Application>
     }
 
     [Fact]
+    public async Task LImageEnvoyeePourLHoteDeLAdresseSAfficheDansLeMenu()
+    {
+        var page = await Ouvrir("application/personnalisationHote?hote=secondaire");
+        try
+        {
+            await ChoisirHote(page, "Secondaire : hote=secondaire");
+            await Onglet(page, "Images").ClickAsync();
+            var ligne = Ligne(page, "Logo barre navigation minifié");
+            await ligne.Locator("input[type=file]").SetInputFilesAsync(new FilePayload { Name = "mini.png", MimeType = "image/png", Buffer = Convert.FromBase64String(Png) });
+            await Assertions.Expect(ligne.Locator("img")).ToHaveAttributeAsync("src", "data:image/png;base64," + Png);
+            // Le menu se redessine à l'entrée de la souris.
+            await page.Locator(".mud-drawer").HoverAsync();
+            await Assertions.Expect(page.Locator(".navmenu-logo img")).ToHaveAttributeAsync("src", "data:image/png;base64," + Png);
+        }
+        finally
+        {
+            application.Serveur.Services.GetRequiredService<Serveur.Magasin>().Hotes.First(h => h.Url == "hote=secondaire").Images.Remove("navbar_mini.logo");
+        }
+    }
+
+    [Fact]
     public async Task LesImagesDUnNouvelHoteSAffichentMemeSurUnReseauLent()
     {
         const string Vert = "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4z8AAAAMBAQDJ/pLvAAAAAElFTkSuQmCC";

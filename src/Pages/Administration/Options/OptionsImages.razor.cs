@@ -60,7 +60,8 @@ public class OptionsImages : ComponentBase
         await using var ms = new MemoryStream();
         // OpenReadStream defaults to a small size limit. int.MaxValue lifts it, so the whole file
         // is copied into memory whatever its size.
-        await e.File.OpenReadStream(int.MaxValue).CopyToAsync(ms);
+        await using var flux = e.File.OpenReadStream(int.MaxValue);
+        await flux.CopyToAsync(ms);
         // The new picture is kept as a data URL in the row, so the table can show it without
         // fetching it again from the server.
         var base64 = "data:image/png;base64," + Convert.ToBase64String(ms.ToArray());
