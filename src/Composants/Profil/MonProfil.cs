@@ -83,7 +83,8 @@ public class MonProfil : FluxorComponent
             {
                 // Passing int.MaxValue removes the default size limit of OpenReadStream (512 000
                 // bytes), so the whole picture is read into memory before cropping.
-                await this.file.OpenReadStream(int.MaxValue).CopyToAsync(ms);
+                await using var flux = this.file.OpenReadStream(int.MaxValue);
+                await flux.CopyToAsync(ms);
                 var image = ms.ToArray();
 
                 var parameters = new DialogParameters();
@@ -132,11 +133,18 @@ public class MonProfil : FluxorComponent
         {
             // A null stream with the flag set comes only from ReinitialiserAvatar. Once the avatar
             // is deleted, the stored URL falls back to the identifier-based one, matching the rule
-            // in OnInitializedAsync.
+            // in OnInitializedAsync. A failed delete keeps the URL and shows an error, as a failed
+            // upload does.
             if (avatarStream == null)
             {
-                await HttpClient.DeleteAsync("Avatar/Supprimer");
-                AuthentificationState.Value.Authentification.Utilisateur.ImageUrl = Avatar.ObtenirUrl(AuthentificationState.Value.Authentification.Utilisateur.Identifiant, true);
+                if ((await HttpClient.DeleteAsync("Avatar/Supprimer")).IsSuccessStatusCode)
+                {
+                    AuthentificationState.Value.Authentification.Utilisateur.ImageUrl = Avatar.ObtenirUrl(AuthentificationState.Value.Authentification.Utilisateur.Identifiant, true);
+                }
+                else
+                {
+                    Snackbar.Add(CoreUiBlazor.Shared.Resources.ErreurModificationAvatar, Severity.Error);
+                }
             }
             else
             {
