@@ -33,7 +33,7 @@ using IAnimation = BlazorAnimate.IAnimation;
 namespace CoreUiBlazor.Shared;
 
 [Authorize]
-public partial class MainLayout : LayoutComponentBase, IBrowserViewportObserver
+public partial class MainLayout : LayoutComponentBase, IBrowserViewportObserver, IAsyncDisposable
 {
     private NavMenu navMenu = null!;
     private ErrorBoundary errorBoundary = null!;
@@ -43,6 +43,7 @@ public partial class MainLayout : LayoutComponentBase, IBrowserViewportObserver
     private string heightMainContent;
     private bool chargement = true;
     private bool isDetect;
+    private EventHandler rechargerTheme;
     public  BrowserInfo Info { get; set; }
 
     /// <summary>
@@ -189,10 +190,11 @@ public partial class MainLayout : LayoutComponentBase, IBrowserViewportObserver
 
     public async ValueTask DisposeAsync()
     {
+        AuthentificationState.StateChanged -= rechargerTheme;
         await BrowserViewportService.UnsubscribeAsync(this);
     }
 
-    public Guid Id => Guid.NewGuid();
+    public Guid Id { get; } = Guid.NewGuid();
 
     /// <summary>
     /// InvokeAsync marshals the re-render onto the renderer, because this callback comes from the
@@ -250,9 +252,9 @@ public partial class MainLayout : LayoutComponentBase, IBrowserViewportObserver
         // Clearing this flag replaces the loading indicator with the body and renders the NavMenu.
         chargement = false;
 
-        // Reloads the theme whenever the authentication state changes to a valid one. An invalid
-        // state, or a sender that is not a State, is ignored.
-        AuthentificationState.StateChanged += async (sender, _) =>
+        // Reloads the theme whenever the authentication state changes to a valid one, until the
+        // layout is disposed. An invalid state, or a sender that is not a State, is ignored.
+        AuthentificationState.StateChanged += rechargerTheme = async (sender, _) =>
         {
             var state = sender as State<AuthentificationState>;
             if (state is null || (state is not null && !state.Value.Authentification.EstValide()))
