@@ -390,7 +390,7 @@ namespace CoreUiBlazor.Pages
             url = url?.Replace("\"", "");
             if (!string.IsNullOrEmpty(url))
             {
-                LocalStorage.SetItemAsync("urlRetour", url);
+                await LocalStorage.SetItemAsync("urlRetour", url);
                 return url;
             }
 
@@ -402,7 +402,7 @@ namespace CoreUiBlazor.Pages
                 if (elementsMenu.Any())
                 {
                     url = elementsMenu.First().Url;
-                    LocalStorage.SetItemAsync("urlRetour", url);
+                    await LocalStorage.SetItemAsync("urlRetour", url);
                     return url;
                 }
             }
