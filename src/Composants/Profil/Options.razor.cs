@@ -120,9 +120,13 @@ public class Options : FluxorComponent
     {
         TypeMessage = typeMessage;
 
-        // The response is not checked, so the success message below is shown whatever the server
-        // answered.
-        await HttpClient.GetAsync($"MonProfil/ModifierNavigation?typeMsg={typeMessage}");
+        // An error answer puts the saved mode back and shows an error, changing nothing else.
+        if (!(await HttpClient.GetAsync($"MonProfil/ModifierNavigation?typeMsg={typeMessage}")).IsSuccessStatusCode)
+        {
+            TypeMessage = AuthentificationState.Value.Authentification.Navigation.TypeMessage;
+            Snackbar.Add(Resources.ErreurSauvegarde, Severity.Error);
+            return;
+        }
 
         // The value is written straight into the current state object before dispatching, so
         // readers holding that object see it at once.
