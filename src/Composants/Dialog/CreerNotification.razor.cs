@@ -18,6 +18,7 @@ public class CreerNotification : ComponentBase
     [CascadingParameter] private MudDialogInstance MudDialog { get; set; } = null!;
 
     public string Texte { get; set; }
+    private bool envoiEnCours;
     /// <summary>
     /// The dialog only closes on success, so after a failure the text stays in place for another
     /// try.
@@ -34,7 +35,9 @@ public class CreerNotification : ComponentBase
             IdDestinataire = -1,
         };
         var con = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(modele), Encoding.UTF8, "application/json");
+        envoiEnCours = true;
         var r = await HttpClient.PostAsync("api/notification", con);
+        envoiEnCours = false;
         if (r.IsSuccessStatusCode)
         {
             Snackbar.Add("Notification envoyée avec succès", Severity.Success);
@@ -84,10 +87,11 @@ public class CreerNotification : ComponentBase
         builder.AddAttribute(15, "Color", Color.Success);
         builder.AddAttribute(16, "StartIcon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M9 16.17L4.83 12l-1.42 1.41L9 19 21 7l-1.41-1.41z\"/>");
         builder.AddAttribute(17, "Variant", Variant.Filled);
-        // Nothing stops a second click while a send is in progress, so it can post the
+        // The button is disabled while a send is in progress, so a second click cannot post the
         // notification twice.
         builder.AddAttribute(18, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, Valider));
         builder.AddAttribute(19, "ChildContent", (RenderFragment)(contenu => contenu.AddContent(20, PartageResources.Valider)));
+        builder.AddAttribute(21, "Disabled", envoiEnCours);
         builder.CloseComponent();
 
         builder.OpenComponent<IconBouton>(22);
