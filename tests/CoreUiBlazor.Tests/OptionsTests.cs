@@ -118,6 +118,8 @@ public class OptionsTests(Application application) : IClassFixture<Application>
         {
             await ChoisirHote(page, "Secondaire : hote=secondaire");
             await Onglet(page, "Images").ClickAsync();
+            // Les images de l'hôte choisi sont chargées avant l'envoi (sinon leur rechargement remplace la ligne envoyée).
+            await page.WaitForLoadStateAsync(LoadState.NetworkIdle);
             var ligne = Ligne(page, "Logo barre navigation minifié");
             await ligne.Locator("input[type=file]").SetInputFilesAsync(new FilePayload { Name = "mini.png", MimeType = "image/png", Buffer = Convert.FromBase64String(Png) });
             await Assertions.Expect(ligne.Locator("img")).ToHaveAttributeAsync("src", "data:image/png;base64," + Png);
