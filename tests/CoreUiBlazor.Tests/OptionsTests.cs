@@ -135,10 +135,10 @@ public class OptionsTests(Application application) : IClassFixture<Application>
         var page = await Ouvrir("application/personnalisationHote?hote=secondaire");
         try
         {
-            await ChoisirHote(page, "Secondaire : hote=secondaire");
+            // Les images de l'hôte choisi sont chargées avant l'envoi (sinon leur rechargement remplace la ligne envoyée) :
+            // le message d'information se charge après elles.
+            await page.RunAndWaitForResponseAsync(() => ChoisirHote(page, "Secondaire : hote=secondaire"), new Regex(@"Options/Information\?idHote=2$"));
             await Onglet(page, "Images").ClickAsync();
-            // Les images de l'hôte choisi sont chargées avant l'envoi (sinon leur rechargement remplace la ligne envoyée).
-            await page.WaitForLoadStateAsync(LoadState.NetworkIdle);
             var ligne = Ligne(page, "Logo barre navigation minifié");
             await ligne.Locator("input[type=file]").SetInputFilesAsync(new FilePayload { Name = "mini.png", MimeType = "image/png", Buffer = Convert.FromBase64String(Png) });
             await Assertions.Expect(ligne.Locator("img")).ToHaveAttributeAsync("src", "data:image/png;base64," + Png);
