@@ -219,29 +219,23 @@ public class ConnexionTests : IClassFixture<Application>
         await dialogue.GetByLabel("Adresse email").FillAsync("inconnu@valbourg.example");
         await dialogue.GetByLabel("Nom d'utilisateur").FillAsync("admin");
         await dialogue.GetByRole(AriaRole.Button, new() { Name = "Valider" }).ClickAsync();
-        await Assertions.Expect(page.GetByText("Problème lors de récupération de votre mot de passe", new() { Exact = false })).ToBeVisibleAsync();
+        var erreur = page.GetByText("Problème lors de récupération de votre mot de passe", new() { Exact = false });
+        await Assertions.Expect(erreur).ToBeVisibleAsync();
         await Assertions.Expect(dialogue).ToBeVisibleAsync();
+
+        // Une coupure du réseau affiche le même message, une fois le précédent disparu.
+        await Assertions.Expect(erreur).ToBeHiddenAsync();
+        await page.RouteAsync("**/Home/MotdePasseOublie", r => r.AbortAsync());
+        await dialogue.GetByRole(AriaRole.Button, new() { Name = "Valider" }).ClickAsync();
+        await Assertions.Expect(erreur).ToBeVisibleAsync();
+        await Assertions.Expect(dialogue).ToBeVisibleAsync();
+        await page.UnrouteAsync("**/Home/MotdePasseOublie");
 
         await dialogue.GetByLabel("Adresse email").FillAsync("marc.bernard@valbourg.example");
         await dialogue.GetByRole(AriaRole.Button, new() { Name = "Valider" }).ClickAsync();
         await Assertions.Expect(dialogue).ToBeHiddenAsync();
         await Assertions.Expect(page.GetByText("Envoyer")).ToBeVisibleAsync();
         Assert.Contains(Magasin.Courriels, c => c.Contains("marc.bernard@valbourg.example"));
-    }
-
-    [Fact]
-    public async Task LeMotDePasseOublieSignaleUneCoupureDuReseau()
-    {
-        var page = await application.NouvellePage();
-        await page.GotoAsync("");
-        await page.RouteAsync("**/Home/MotdePasseOublie", r => r.AbortAsync());
-        await page.GetByRole(AriaRole.Button, new() { Name = "Mot de passe oublié ?" }).ClickAsync();
-        var dialogue = page.GetByRole(AriaRole.Dialog);
-        await dialogue.GetByLabel("Adresse email").FillAsync("marc.bernard@valbourg.example");
-        await dialogue.GetByLabel("Nom d'utilisateur").FillAsync("admin");
-        await dialogue.GetByRole(AriaRole.Button, new() { Name = "Valider" }).ClickAsync();
-        await Assertions.Expect(page.GetByText("Problème lors de récupération de votre mot de passe", new() { Exact = false })).ToBeVisibleAsync();
-        await Assertions.Expect(dialogue).ToBeVisibleAsync();
     }
 
     [Fact]
