@@ -58,7 +58,7 @@ namespace CoreUiBlazor.Extensibilite
         {
             // Modules are discovered only from these assemblies. A new module is picked up only
             // once one of its types is added to this list.
-            var assemblies = new List<Assembly>
+            return new List<Assembly>
             {
                 typeof(Module.Parapheur.Parapheur).Assembly,
                 typeof(Module.Facture.Facture).Assembly,
@@ -67,7 +67,6 @@ namespace CoreUiBlazor.Extensibilite
                 typeof(Module.Formulaire.Formulaire).Assembly,
                 typeof(Module.Sae.Sae).Assembly
             };
-            return assemblies;
         }
     }
 }

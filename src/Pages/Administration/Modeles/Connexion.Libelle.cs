@@ -1,4 +1,4 @@
-using ModelResources = CoreUiBlazor.Shared;
+using CoreUiBlazor.Shared;
 
 namespace CoreUiBlazor.Pages.Administration.Modeles
 {
@@ -19,13 +19,13 @@ namespace CoreUiBlazor.Pages.Administration.Modeles
         {
             // This is the reverse of DefinirType. Any other Type, including null, yields the
             // default label, so Detail is never null as long as the resources exist.
-            if (Type == ModelResources.Resources.GestionConnexionsV4)
-                return ModelResources.Resources.GestionConnexionsAncienneVersion;
+            if (Type == Resources.GestionConnexionsV4)
+                return Resources.GestionConnexionsAncienneVersion;
 
-            if (Type == ModelResources.Resources.GestionConnexionsV5)
-                return ModelResources.Resources.GestionConnexionsNouvelleVersion;
+            if (Type == Resources.GestionConnexionsV5)
+                return Resources.GestionConnexionsNouvelleVersion;
 
-            return ModelResources.Resources.GestionConnexionsVersionDefaut;
+            return Resources.GestionConnexionsVersionDefaut;
         }
     }
 }
