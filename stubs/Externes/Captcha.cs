@@ -5,10 +5,10 @@ using Microsoft.AspNetCore.Components.Rendering;
 namespace DNTCaptcha.Blazor
 {
     /// <summary>Mode d'affichage du captcha.</summary>
-    public enum DisplayMode { WordsToNumber }
+    public enum DisplayMode { NumberToWord }
 
     /// <summary>Langue des nombres en lettres.</summary>
-    public enum NumberToWordLanguage { Francais }
+    public enum NumberToWordLanguage { French }
 
     /// <summary>Captcha : l'utilisateur doit saisir en chiffres le nombre écrit en lettres.</summary>
     public class DntInputCaptcha : ComponentBase
