@@ -34,11 +34,11 @@ public class CreerNotification : ComponentBase
             IdService = -1,
             IdDestinataire = -1,
         };
-        var con = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(modele), Encoding.UTF8, "application/json");
+        var corps = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(modele), Encoding.UTF8, "application/json");
         envoiEnCours = true;
-        var r = await HttpClient.PostAsync("api/notification", con);
+        var reponse = await HttpClient.PostAsync("api/notification", corps);
         envoiEnCours = false;
-        if (r.IsSuccessStatusCode)
+        if (reponse.IsSuccessStatusCode)
         {
             Snackbar.Add("Notification envoyée avec succès", Severity.Success);
             MudDialog.Close();

@@ -157,12 +157,12 @@ public partial class OrganisationDialog : FluxorComponent
             // organisation.
             if (!AuthentificationState.Value.Authentification.Roles.Contains("SuperAdministrateur"))
             {
-                var urlBeltaRiaV3 = await CompatibiliteV4.ObtenirUrlAccueil((long)AuthentificationState.Value.Authentification.Organisation.Identifiant);
+                var urlBeltaRiaV4 = await CompatibiliteV4.ObtenirUrlAccueil((long)AuthentificationState.Value.Authentification.Organisation.Identifiant);
 
-                if (!string.IsNullOrEmpty(urlBeltaRiaV3))
+                if (!string.IsNullOrEmpty(urlBeltaRiaV4))
                 {
                     // Returning here skips the profile navigation and leaves the dialog open.
-                    await V4.Redirection(AuthentificationState.Value.Authentification.Utilisateur.NomUtilisateur, urlBeltaRiaV3);
+                    await V4.Redirection(AuthentificationState.Value.Authentification.Utilisateur.NomUtilisateur, urlBeltaRiaV4);
                     return;
                 }
             }

@@ -101,17 +101,17 @@ public class ServiceDialog : FluxorComponent
         {
             return;
         }
-        var u = AuthentificationState.Value.Authentification;
-        var s = await HttpClient.GetAsync($"api/services/{u.Organisation.Identifiant}/utilisateur/{u.Utilisateur.Identifiant}");
+        var authentification = AuthentificationState.Value.Authentification;
+        var reponse = await HttpClient.GetAsync($"api/services/{authentification.Organisation.Identifiant}/utilisateur/{authentification.Utilisateur.Identifiant}");
         // An error answer leaves the list empty, and uncached, so the dialog closes with its info
         // message.
-        if (!s.IsSuccessStatusCode)
+        if (!reponse.IsSuccessStatusCode)
         {
             services = new List<Authentification.Modeles.Service>();
             return;
         }
         var lstServices =
-            JsonSerializer.Generic.Utf8.Deserialize<List<Authentification.Modeles.Service>>(await s.Content
+            JsonSerializer.Generic.Utf8.Deserialize<List<Authentification.Modeles.Service>>(await reponse.Content
                 .ReadAsByteArrayAsync());
         // Drops null entries and the department the user is currently in, so the list only offers
         // real switches.
@@ -141,9 +141,9 @@ public class ServiceDialog : FluxorComponent
         Chargement = true;
         try
         {
-            var uuu = await HttpClient.PutAsync($"api/authentification/service/{selectedService.Identifiant}",
+            var reponse = await HttpClient.PutAsync($"api/authentification/service/{selectedService.Identifiant}",
                 new StringContent("", Encoding.UTF8, "application/x-www-form-urlencoded"));
-            if (!uuu.IsSuccessStatusCode)
+            if (!reponse.IsSuccessStatusCode)
             {
                 Snackbar.Add("Une erreur est survenue lors du changement de service", Severity.Error);
                 return;

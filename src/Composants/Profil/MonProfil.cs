@@ -171,14 +171,14 @@ public class MonProfil : FluxorComponent
         // The call reports the success of the profile update. The body is wrapped as
         // {"utilisateur": {...}}, and the property names of the anonymous object come from the
         // member names above, plus "Notification".
-        bool modifierMotdePasse = await HttpClient.PostRetourApiAsync<bool>("MonProfil/MettreAJour", new { utilisateur });
+        bool miseAJourReussie = await HttpClient.PostRetourApiAsync<bool>("MonProfil/MettreAJour", new { utilisateur });
         string message = CoreUiBlazor.Shared.Resources.ErreurSauvegarde;
         Severity niveau = Severity.Error;
         
         // The edits were written straight into the Fluxor state by the field bindings. They are
         // re-dispatched and copied into session storage under "authentification" only when the
         // server accepted them, so a reload restores the saved profile.
-        if (modifierMotdePasse)
+        if (miseAJourReussie)
         {
             Dispatcher.Dispatch(new AuthentificationAction(AuthentificationState.Value.Authentification));
             await SessionStorage.SetItemAsync("authentification",
