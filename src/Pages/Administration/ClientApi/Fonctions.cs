@@ -70,8 +70,8 @@ namespace CoreUiBlazor.Pages.Administration.ClientApi
         public async Task<bool> AjouterUtilisateur(int idUtilisateur, long idOrganisation, int idFonction, int idService)
         {
             // The anonymous object's lowercase property names are sent as the JSON field names.
-            var reponse = new { idfonction = idFonction, idorganisation = idOrganisation, idservice = idService };
-            return await HttpClient.PutJsonAsync<bool>($"api/utilisateurs/{idUtilisateur}/-2/", reponse);
+            var donnees = new { idfonction = idFonction, idorganisation = idOrganisation, idservice = idService };
+            return await HttpClient.PutJsonAsync<bool>($"api/utilisateurs/{idUtilisateur}/-2/", donnees);
         }
     }
 }

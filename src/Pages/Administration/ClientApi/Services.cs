@@ -28,8 +28,8 @@ namespace CoreUiBlazor.Pages.Administration.ClientApi
         {
             var url = $"api/services/{idOrganisation}/parent/{idServiceParent}";
             // A null response becomes an empty list, which is then sorted by label.
-            var service = await HttpClient.GetJsonAsync<List<Modeles.Service>>(url) ?? [];
-            return service.OrderBy(u => u.Libelle).ToList();
+            var services = await HttpClient.GetJsonAsync<List<Modeles.Service>>(url) ?? [];
+            return services.OrderBy(u => u.Libelle).ToList();
         }
 
         /// <summary>
@@ -66,8 +66,8 @@ namespace CoreUiBlazor.Pages.Administration.ClientApi
         {
             // This is the same request as the one in Fonctions.AjouterUtilisateur, but with -1
             // sent as idfonction.
-            var reponse = new { idfonction = -1, idorganisation = idOrganisation, idservice = idService };
-            return await HttpClient.PutJsonAsync<bool>($"api/utilisateurs/{idUtilisateur}/-2/", reponse);
+            var donnees = new { idfonction = -1, idorganisation = idOrganisation, idservice = idService };
+            return await HttpClient.PutJsonAsync<bool>($"api/utilisateurs/{idUtilisateur}/-2/", donnees);
         }
     }
 }

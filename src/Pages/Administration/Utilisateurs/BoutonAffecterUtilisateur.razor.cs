@@ -207,12 +207,12 @@ public class BoutonAffecterUtilisateur : ComponentBase
                 // other non-cancelled choice keeps them, so the assignment is added on top.
                 if (confirmationResult.Data is int { } choix && choix == 1)
                 {
-                    var taksList = new List<Task>();
+                    var taches = new List<Task>();
                     servicesId.ForEach(s =>
-                        taksList.Add(
+                        taches.Add(
                             clientUtilisateurs.SupprimerUtilisateur(IdOrganisation, utilisateurSelectionne.Identifiant,
                                 s.Identifiant)));
-                    await Task.WhenAll(taksList);
+                    await Task.WhenAll(taches);
                 }
             }
             else utilisateursValides.Add(utilisateurSelectionne);

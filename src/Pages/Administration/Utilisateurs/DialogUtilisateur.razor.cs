@@ -331,12 +331,12 @@ namespace CoreUiBlazor.Pages.Administration.Utilisateurs
                 await using var flux = image.OpenReadStream(int.MaxValue);
                 await flux.CopyToAsync(ms);
 
-                var inputStream = ms.ToArray();
+                var contenuImage = ms.ToArray();
 
                 var parameters = new DialogParameters<CropImageProfil>
                 {
 
-                    { x => x.Image, inputStream},
+                    { x => x.Image, contenuImage},
                     { x => x.TailleLibre, tailleLibre },
                     {x => x.Extension, Path.GetExtension(e.File.Name) }
                 };

@@ -448,7 +448,7 @@ namespace CoreUiBlazor.Pages.Administration.Utilisateurs
         {
             var dialogueRetour = await DialogEditionService.ShowCreation(DialogService, authentification.Organisation.Identifiant, treeviewItem);
 
-            if (dialogueRetour.Data is Service servicePromoteur)
+            if (dialogueRetour.Data is Service serviceAjoute)
             {
                 await treeviewItem.Composant.ReloadAsync();
                 StateHasChanged();
@@ -459,7 +459,7 @@ namespace CoreUiBlazor.Pages.Administration.Utilisateurs
         {
             var dialogueRetour = await DialogEditionService.ShowEdition(DialogService, authentification.Organisation.Identifiant, treeviewItem, tousLesUtilisateurs);
 
-            if (dialogueRetour.Data is Service servicePromoteur)
+            if (dialogueRetour.Data is Service serviceEdite)
             {
                 // The parent is reloaded, not the node itself, since a rename or move changes the
                 // parent's list of children. The root service has no parent to reload.
@@ -497,9 +497,9 @@ namespace CoreUiBlazor.Pages.Administration.Utilisateurs
         private async Task SupprimerService(ServiceFonctionTree treeviewItem)
         {
             var message = ResourcesHelper.AdapterEtesVousSur(string.Format(PartageResources.ConfirmationSuppressionService, treeviewItem.Libelle));
-            var restult = await ConfirmationDialog.Show(DialogService, "Suppression service", message);
+            var resultat = await ConfirmationDialog.Show(DialogService, "Suppression service", message);
 
-            if (restult.Canceled)
+            if (resultat.Canceled)
             {
                 return;
             }
@@ -526,9 +526,9 @@ namespace CoreUiBlazor.Pages.Administration.Utilisateurs
         private async Task SupprimerFonction(ServiceFonctionTree treeviewItem)
         {
             var message = ResourcesHelper.AdapterEtesVousSur(string.Format(PartageResources.ConfirmationSuppressionFonction, treeviewItem.Libelle));
-            var restult = await ConfirmationDialog.Show(DialogService, "Suppression fonction", message);
+            var resultat = await ConfirmationDialog.Show(DialogService, "Suppression fonction", message);
 
-            if (restult.Canceled)
+            if (resultat.Canceled)
             {
                 return;
             }
@@ -642,8 +642,8 @@ namespace CoreUiBlazor.Pages.Administration.Utilisateurs
         {
             try
             {
-                var idServicesAFiltrer = Partage.Composants.Helpers.ServicesFonctionsHelper.DictionnaireServicesFonctions.Keys.Select(k => k).ToList();
-                var idUtilisateursFiltres = tousLesUtilisateurs.Select(u => u.Identifiant).Intersect(idServicesAFiltrer).ToList();
+                var idUtilisateursAvecService = Partage.Composants.Helpers.ServicesFonctionsHelper.DictionnaireServicesFonctions.Keys.Select(k => k).ToList();
+                var idUtilisateursFiltres = tousLesUtilisateurs.Select(u => u.Identifiant).Intersect(idUtilisateursAvecService).ToList();
                 nombreUtilisateursSansService = tousLesUtilisateurs.Count() - idUtilisateursFiltres.Count();
             }
             catch (Exception)

@@ -1,6 +1,6 @@
 using Partage.Helpers;
 using Partage.Helpers.Modeles;
-using utilisateur = CoreUiBlazor.Pages.Administration.Modeles.Utilisateur;
+using UtilisateurAdministration = CoreUiBlazor.Pages.Administration.Modeles.Utilisateur;
 
 namespace CoreUiBlazor.Pages.Administration.Utilisateurs
 {
@@ -25,7 +25,7 @@ namespace CoreUiBlazor.Pages.Administration.Utilisateurs
 		/// <summary>
 		/// Converti une liste d'utilisateurs vers une liste de modèles d'utilisateur pour un tableau.
 		/// </summary>
-		public static List<Utilisateur> ObtenirModelesPourTableau(List<utilisateur> utilisateurs)
+		public static List<Utilisateur> ObtenirModelesPourTableau(List<UtilisateurAdministration> utilisateurs)
 		{
 			// Only the listed fields are copied; any other field of the source record keeps its
 			// default in the table model. An empty input list gives an empty list.
