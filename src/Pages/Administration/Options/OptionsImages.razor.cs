@@ -105,15 +105,15 @@ public class OptionsImages : ComponentBase
                 return;
             }
             // The key may be missing from Images. In that case only the re-render below happens.
-            var base64 = Images.FirstOrDefault(i => i.Cle == cle);
-            if (base64 is not null)
+            var image = Images.FirstOrDefault(i => i.Cle == cle);
+            if (image is not null)
             {
-                base64.Valeur = ServiceImages.ObtenirImageParDefaut(cle);
+                image.Valeur = ServiceImages.ObtenirImageParDefaut(cle);
                 // As in EnvoyerImage, the value held by the image service is only updated when the
                 // host has no Url.
                 if (string.IsNullOrEmpty(Hote.Url))
                 {
-                    ServiceImages.ModifierValeurImagePersonnalisee(base64.Cle, base64.Valeur);
+                    ServiceImages.ModifierValeurImagePersonnalisee(image.Cle, image.Valeur);
                 }
             }
             StateHasChanged();

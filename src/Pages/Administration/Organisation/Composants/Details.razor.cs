@@ -69,14 +69,14 @@ namespace CoreUiBlazor.Pages.Administration.Organisation.Composants
 		/// </summary>
 		private async Task<ConfigurationOrganisation> ObtenirConfigurationOrganisation()
 		{
-			Authentification.Modeles.Authentification c = AuthentificationState.Value.Authentification;
+			Authentification.Modeles.Authentification authentification = AuthentificationState.Value.Authentification;
 			// The organisation comes from the authentication state, so the user's own organisation
 			// is always the one loaded.
-			HttpResponseMessage request = await HttpClient.GetAsync($"api/organisation/{c.Organisation.Identifiant}");
-			if (!request.IsSuccessStatusCode)
+			HttpResponseMessage reponseHttp = await HttpClient.GetAsync($"api/organisation/{authentification.Organisation.Identifiant}");
+			if (!reponseHttp.IsSuccessStatusCode)
 				return null;
 
-			string sReponse = await request.Content.ReadAsStringAsync();
+			string sReponse = await reponseHttp.Content.ReadAsStringAsync();
 			return JsonConvert.DeserializeObject<ConfigurationOrganisation>(sReponse);
 		}
 
@@ -88,16 +88,16 @@ namespace CoreUiBlazor.Pages.Administration.Organisation.Composants
 		{
 			// The whole current model is sent; unedited fields go back as they were received.
 			var settings = new StringContent(JsonConvert.SerializeObject(configurationOrganisation), Encoding.UTF8, "application/json");
-			HttpResponseMessage request = await HttpClient.PostAsync("api/organisation", settings);
-			if (!request.IsSuccessStatusCode)
+			HttpResponseMessage reponseHttp = await HttpClient.PostAsync("api/organisation", settings);
+			if (!reponseHttp.IsSuccessStatusCode)
 				return false;
 
-			string sReponse = await request.Content.ReadAsStringAsync();
+			string sReponse = await reponseHttp.Content.ReadAsStringAsync();
 			// The server answers with an organisation identifier; any value other than the user's
 			// own organisation counts as a failure even with a success status.
 			var reponse = JsonConvert.DeserializeObject<int>(sReponse);
-			Authentification.Modeles.Authentification c = AuthentificationState.Value.Authentification;
-			if (reponse != c.Organisation.Identifiant)
+			Authentification.Modeles.Authentification authentification = AuthentificationState.Value.Authentification;
+			if (reponse != authentification.Organisation.Identifiant)
 				return false;
 
 			return true;
@@ -107,7 +107,7 @@ namespace CoreUiBlazor.Pages.Administration.Organisation.Composants
 		/// Saving is blocked while the identifier or the name is null or empty, matching the two
 		/// fields marked required.
 		/// </summary>
-		private bool DesactiverEnregostrement()
+		private bool DesactiverEnregistrement()
 		{
 			if (string.IsNullOrEmpty(configurationOrganisation.IdentifiantSpecifique) || string.IsNullOrEmpty(configurationOrganisation.Libelle))
 			{
@@ -178,7 +178,7 @@ namespace CoreUiBlazor.Pages.Administration.Organisation.Composants
 				// Re-evaluated on each render; Immediate on the fields triggers a re-render on
 				// every keystroke, which enables the button as soon as both required fields are
 				// filled.
-				barre.AddComponentParameter(10, "Disabled", DesactiverEnregostrement());
+				barre.AddComponentParameter(10, "Disabled", DesactiverEnregistrement());
 				barre.CloseComponent();
 			}));
 			builder.CloseComponent();
