@@ -88,13 +88,13 @@ namespace CoreUiBlazor.Pages
         protected override async Task OnInitializedAsync()
         {
             // Connexion en mode virtuel afin d'imprimer avec l'imprimante virtuelle
-            var setConnexionAvecMSal = await Auth.SetterInformationsConnexionPourUtilisateurCourant(IdDemande);
+            var informationsDefinies = await Auth.SetterInformationsConnexionPourUtilisateurCourant(IdDemande);
 
             // Chargement is cleared before Erreur is set; both changes happen before the method
             // returns, so the render that follows sees the final pair of values.
             Chargement = false;
 
-            if (!setConnexionAvecMSal)
+            if (!informationsDefinies)
             {
                 Erreur = true;
             }

@@ -18,15 +18,15 @@ namespace CoreUiBlazor.Shared
         /// Sequence numbers 0–4 must stay fixed and unique per call site so Blazor's diff can match
         /// elements across renders.
         /// </summary>
-        protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)
+        protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder builder)
         {
-            __builder.OpenElement(0, "div");
-            __builder.AddAttribute(1, "class", "main h-100");
-            __builder.OpenElement(2, "div");
-            __builder.AddAttribute(3, "class", "h-100");
-            __builder.AddContent(4, Body);
-            __builder.CloseElement();
-            __builder.CloseElement();
+            builder.OpenElement(0, "div");
+            builder.AddAttribute(1, "class", "main h-100");
+            builder.OpenElement(2, "div");
+            builder.AddAttribute(3, "class", "h-100");
+            builder.AddContent(4, Body);
+            builder.CloseElement();
+            builder.CloseElement();
         }
         #endregion
     }

@@ -182,8 +182,8 @@ public partial class MainLayout : LayoutComponentBase, IBrowserViewportObserver,
         }
 
         // Runs after every render so the height variable follows the current app bar size.
-        var listCsslass = new List<string> { "mud-appbar" };
-        await BrowserService.SetCssHeightVariable(heightMainContent, listCsslass);
+        var classesCss = new List<string> { "mud-appbar" };
+        await BrowserService.SetCssHeightVariable(heightMainContent, classesCss);
 
         await base.OnAfterRenderAsync(firstRender);
     }
