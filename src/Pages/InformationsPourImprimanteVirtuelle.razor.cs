@@ -47,7 +47,7 @@ namespace CoreUiBlazor.Pages
             builder.OpenComponent<Animate>(0);
             builder.AddComponentParameter(1, "Animation", Animations.FadeIn);
             builder.AddComponentParameter(2, "style", "height:100%");
-            builder.AddComponentParameter(3, "Duration", (TimeSpan?)TimeSpan.FromSeconds(1.2));
+            builder.AddComponentParameter(3, "Duration", TimeSpan.FromSeconds(1.2));
             builder.AddAttribute(4, "ChildContent", (RenderFragment)(contenu =>
             {
                 contenu.OpenComponent<MudContainer>(5);

@@ -172,10 +172,9 @@ public class Erreur404 : ComponentBase
         }
 
         string utilisateur;
-        var start = chemin;
         // Drops the leading slash only. "/clients/42?tab=2" becomes "clients/42?tab=2", and any
         // query string stays attached to the path passed on.
-        chemin = start.Substring(1, start.Length - 1);
+        chemin = chemin.Substring(1, chemin.Length - 1);
         await EtatAuthentification;
         // Each link in the chain may be null, whether the state, its value, the authentication or
         // the user. Any missing level yields null, which falls into the no-user branch below.

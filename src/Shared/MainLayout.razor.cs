@@ -174,7 +174,7 @@ public partial class MainLayout : LayoutComponentBase, IBrowserViewportObserver,
     {
         // With fireImmediately set, the viewport callback also runs once right away, which fills
         // the dimensions.
-        if (firstRender == true)
+        if (firstRender)
         {
             BrowserViewportService.SubscribeAsync(this, fireImmediately: true);
             DrawerOpen = false;

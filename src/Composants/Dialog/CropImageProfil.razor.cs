@@ -62,8 +62,7 @@ namespace CoreUiBlazor.Composants.Dialog
             var base64 = Convert.ToBase64String(Image);
             // Builds a data URL, e.g. Extension ".png" gives "data:image/png;base64,...". A null
             // Image throws here.
-            var image = "data:image/" + GetExtension() +";base64," + base64;
-            return image;
+            return "data:image/" + GetExtension() +";base64," + base64;
         }
 
         private string GetExtension()

@@ -157,7 +157,7 @@ public partial class OrganisationDialog : FluxorComponent
             // organisation.
             if (!AuthentificationState.Value.Authentification.Roles.Contains("SuperAdministrateur"))
             {
-                var urlBeltaRiaV4 = await CompatibiliteV4.ObtenirUrlAccueil((long)AuthentificationState.Value.Authentification.Organisation.Identifiant);
+                var urlBeltaRiaV4 = await CompatibiliteV4.ObtenirUrlAccueil(AuthentificationState.Value.Authentification.Organisation.Identifiant);
 
                 if (!string.IsNullOrEmpty(urlBeltaRiaV4))
                 {

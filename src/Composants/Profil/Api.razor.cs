@@ -23,7 +23,7 @@ namespace CoreUiBlazor.Composants.Profil
         {
             var reponse = await HttpClient.GetAsync("api/utilisateur/apikey");
 
-            if (reponse.IsSuccessStatusCode == true)
+            if (reponse.IsSuccessStatusCode)
             {
                 // The endpoint returns the token as a JSON string, so it is deserialized to strip
                 // the quotes instead of being used raw.
@@ -55,7 +55,7 @@ namespace CoreUiBlazor.Composants.Profil
             // On failure the old token stays displayed and no notification appears.
             var reponse = await HttpClient.GetAsync("api/utilisateur/apikey/nouveau");
 
-            if (reponse.IsSuccessStatusCode == true)
+            if (reponse.IsSuccessStatusCode)
             {
                 Jeton = JsonConvert.DeserializeObject<string>
                     (await reponse.Content.ReadAsStringAsync());

@@ -54,7 +54,7 @@ namespace CoreUiBlazor.Pages.Administration
             var ancienType = connexion.Type;
             connexion.DefinirType(valeur);
             var valeurRetour = await EnregistrerModificationType(connexion);
-            if (valeurRetour == false)
+            if (!valeurRetour)
             {
                 connexion.Type = ancienType;
                 this.Snackbar.Add(Resources.ErreurEnregistrementType, Severity.Error);
@@ -69,12 +69,12 @@ namespace CoreUiBlazor.Pages.Administration
         {
             // Identifiant -1 is the route id this page also reads the default from; the checkbox
             // only offers the two explicit versions, never the default label.
-            Connexion connexion = new Connexion() { Identifiant = -1, Type = valeur == true ? Resources.GestionConnexionsV5 : Resources.GestionConnexionsV4 };
+            Connexion connexion = new Connexion() { Identifiant = -1, Type = valeur ? Resources.GestionConnexionsV5 : Resources.GestionConnexionsV4 };
             // The checkbox value goes back if the save below fails, so the page never shows a
             // setting the server refused.
             this.valeurDefaut = valeur;
             var valeurRetour = await EnregistrerModificationType(connexion);
-            if (valeurRetour == false)
+            if (!valeurRetour)
             {
                 this.valeurDefaut = !valeur;
                 this.Snackbar.Add(Resources.ErreurEnregistrementTypeDefaut, Severity.Error);
@@ -145,7 +145,7 @@ namespace CoreUiBlazor.Pages.Administration
             builder.OpenComponent<Animate>(0);
             builder.AddAttribute(1, "Animation", Animations.FadeIn);
             builder.AddAttribute(2, "style", "height:100%");
-            builder.AddAttribute(3, "Duration", (TimeSpan?)TimeSpan.FromSeconds(1.2));
+            builder.AddAttribute(3, "Duration", TimeSpan.FromSeconds(1.2));
             builder.AddAttribute(4, "ChildContent", (RenderFragment)(papier =>
             {
                 papier.OpenComponent<MudPaper>(5);

@@ -71,8 +71,7 @@ public class Utilisateurs : ClientApiBase
     public async Task<bool> IsAdmin(long idOrganisation, int idUtilisateur)
     {
         var url = $"api/droits/organisation/{idOrganisation}/utilisateur/{idUtilisateur}/administrateur";
-        var resultat = await HttpClient.GetJsonAsync<bool>(url);
-        return resultat;
+        return await HttpClient.GetJsonAsync<bool>(url);
     }
 
     public async Task Sauvegarder(long idOrganisation, Partage.Helpers.Modeles.DetailsUtilisateur detailsUtilisateur, string motDePasse)
@@ -122,8 +121,7 @@ public class Utilisateurs : ClientApiBase
             valeur = active
         };
         var source = $"api/droits/utilisateur/{idUtilisateur}/activation";
-        var resultat = await HttpClient.PutJsonAsync<bool>(source, info);
-        return resultat;
+        return await HttpClient.PutJsonAsync<bool>(source, info);
     }
 
     public async Task<bool> DefinirImageSignature(byte[] fichier, int idOrganisation, int idService, int idUtilisateur)

@@ -151,8 +151,7 @@ namespace CoreUiBlazor.Pages.Administration.Utilisateurs
             };
             var titre = isCreation ? "Création d'une nouvelle fonction" : $"Édition fonction : {treeviewItem.Libelle}";
             var dialog = dialogService.Show<DialogFonction>(titre, parameters, options);
-            var result = await dialog.Result;
-            return result;
+            return await dialog.Result;
         }
 
         private async Task SupprimerUtilisateur(Utilisateur utilisateur)

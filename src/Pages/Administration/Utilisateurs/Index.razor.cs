@@ -112,8 +112,7 @@ namespace CoreUiBlazor.Pages.Administration.Utilisateurs
                 idFonction = parentNode.IdentifiantFonction;
             }
 
-            var retour = await clientFonctions.ObtenirFonctions(authentification.Organisation.Identifiant, idService, idFonction);
-            return retour;
+            return await clientFonctions.ObtenirFonctions(authentification.Organisation.Identifiant, idService, idFonction);
         }
 
         /// <summary>
