@@ -231,7 +231,7 @@ namespace CoreUiBlazor.Pages
             var hachage = SHA512.HashData(Encoding.UTF8.GetBytes(contenu));
             var hashString = BitConverter.ToString(hachage).Replace("-", string.Empty);
 
-            if (information.Frequence == 0)
+            if (information.Frequence == (int)TypeFrequence.UneFois)
             {
                 var hash = await LocalStorage.GetItemAsync<string>("informations");
                 if (!string.IsNullOrEmpty(hash) && hash == hashString)

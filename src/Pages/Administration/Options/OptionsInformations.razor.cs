@@ -170,7 +170,7 @@ public class OptionsInformations : ComponentBase
 		// The fields are reset in memory, then saved through Enregistrer, which finds the editor
 		// empty and stores " " instead of this empty string.
 		Information.Contenu = string.Empty;
-		Information.Frequence = 0;
+		Information.Frequence = (int)CoreUiBlazor.Modeles.TypeFrequence.UneFois;
 		Information.ActiverDate = false;
 		// The range goes back to the same default as on first load, today to dateFin, which is
 		// fixed when the component is created.
@@ -184,14 +184,14 @@ public class OptionsInformations : ComponentBase
 	private string LabelFrequence()
 	{
 		// Any non-zero Frequence counts as "Toujours"; only 0 means the message is shown once.
-		return Information.Frequence == 0 ? "Une fois" : "Toujours";
+		return Information.Frequence == (int)CoreUiBlazor.Modeles.TypeFrequence.UneFois ? "Une fois" : "Toujours";
 	}
 
 	private string Texte()
 		{
 			// This preview wording must match the frequence rule used by LabelFrequence, where 0
 			// means once and anything else means every time.
-			var frequence = Information.Frequence == 0 ? "une seule fois" : "à chaque fois";
+			var frequence = Information.Frequence == (int)CoreUiBlazor.Modeles.TypeFrequence.UneFois ? "une seule fois" : "à chaque fois";
 			// The dates are shown only when ActiverDate is set; a null bound prints as an empty
 			// string instead of throwing.
 			return Information.ActiverDate ? $"Ce texte sera affiché sur la page de connexion et sera visible {frequence}, du {dateRange.Start?.ToString("dd/MM/yyyy")} au {dateRange.End?.ToString("dd/MM/yyyy")}." : "Ce texte sera affiché sur la page de connexion et sera visible " + frequence + ".";
