@@ -178,9 +178,9 @@ namespace CoreUiBlazor
             // Each module gets the builder to add its own services; this runs before the API
             // client scan, so a module registration can be overridden by a later one for the same
             // type.
-            foreach (var hbl in AssemblyScanning.GetInstances<IWebAssemblyHostBuilder>())
+            foreach (var module in AssemblyScanning.GetInstances<IWebAssemblyHostBuilder>())
             {
-                hbl.InjecterDependances(builder);
+                module.InjecterDependances(builder);
             }
         }
 

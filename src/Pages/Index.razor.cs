@@ -245,14 +245,14 @@ namespace CoreUiBlazor.Pages
                 return;
             }
 
-            var parameteres = new DialogParameters() { { "Contenu", contenu } };
+            var parametres = new DialogParameters() { { "Contenu", contenu } };
             var options = new DialogOptions()
             {
                 MaxWidth = MaxWidth.ExtraLarge,
                 BackdropClick = false
             };
 
-            var dialog = await DialogService.ShowAsync<AvertissementAccueilDialog>("Informations", parameteres, options);
+            var dialog = await DialogService.ShowAsync<AvertissementAccueilDialog>("Informations", parametres, options);
             await dialog.Result;
 
             await LocalStorage.SetItemAsync<string>("informations", hashString);
